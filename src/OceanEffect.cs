@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class OceanEffect : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
