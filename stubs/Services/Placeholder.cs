@@ -1,0 +1,2 @@
+// Stand-in placeholder; replaced by the SDK stand-ins.
+namespace PlayFab { }
