@@ -127,7 +127,7 @@ public class BlockLevelManager : MonoBehaviour {
         }
     }
 
-    public void blockLevelHit(double damage, bool passiveHit)
+    public void blockLevelHit(double damage = -1, bool passiveHit = false)
     {
         int iteration = 1;
         Biome b = GameData.currentBiome;

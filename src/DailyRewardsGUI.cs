@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Struts;
+using static Struts;
 using System.Collections.Generic;
 
 public class DailyRewardsGUI : MonoBehaviour {
@@ -90,7 +90,7 @@ public class DailyRewardsGUI : MonoBehaviour {
         if (GameObject.Find("DailyReward") != null) return; // This already exists
 
         // Prevent the reward from happening during the pickaxe or during an opening chest, just cuz...
-        if (PickaxePowerController.IsActive || GameData.currentChestSize != ChestSize.None || GameData.IsTutorialEnabled(TutorialType.General)) return;
+        if (PickaxePowerController.IsActive || GameData.currentChestSize != ChestSize.none || GameData.IsTutorialEnabled(TutorialType.General)) return;
         DailyRewardActive = true;
         ResourceManager.mainGUI.returnToDefaultGUI(); // Clean up the screen a bit
 
@@ -497,7 +497,7 @@ public class DailyRewardsGUI : MonoBehaviour {
     {
         // Skips the click while a chest is being opened, so the streak is not saved and the reward
         // not granted twice.
-        if (GameData.currentChestSize != ChestSize.None) // Don't spam
+        if (GameData.currentChestSize != ChestSize.none) // Don't spam
             return;
         // The streak values worked out in ShowPopup are saved only here, so dismissing without
         // collecting leaves saved data untouched.

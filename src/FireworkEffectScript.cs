@@ -76,7 +76,7 @@ public class FireworkEffectScript : MonoBehaviour
         if (DateTime.Now.Subtract(lastHitTime).TotalMilliseconds > 100)
         {
             lastHitTime = DateTime.Now;
-            ResourceManager.AudioManager.audioPlay(FireworkShootUpClips[Random.Range(0, FireworkShootUpClips.Length)], 0);
+            ResourceManager.AudioManager.audioPlay(FireworkShootUpClips[Random.Range(0, FireworkShootUpClips.Length)], 0f);
             ResourceManager.AudioManager.audioPlay(FireworkExplosionClips[Random.Range(0,FireworkExplosionClips.Length)], 0.75f);
             // Each effect instance is destroyed after 5 seconds.
             Destroy(Instantiate(FireworkEffect), 5f);

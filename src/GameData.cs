@@ -1862,7 +1862,7 @@ public static class GameData {
 	/// fade so that userID cannot create a guid mid-swap. LoadData itself runs inside the fade
 	/// callback.
 	/// </summary>
-	public static void CloudLoadEncryptPrefs(EncryptPrefs encPrefs, bool checkHash, bool recovery = false) {
+	public static void CloudLoadEncryptPrefs(EncryptPrefs encPrefs, bool checkHash = false, bool recovery = false) {
 		if (encPrefs != null) {
 			if (checkHash && !EncryptPrefs.checkHash(encPrefs)) {
                 if (recovery) ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Cloud Error", "Unable to load from cloud.", false), false);

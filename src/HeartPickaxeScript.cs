@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-using ResourceManager;
+using static ResourceManager;
 
 /// <summary>
 /// Heart power: on Active, swings the pickaxe into a pose, pulses its scale four times, and spawns
@@ -66,7 +66,7 @@ public class HeartPickaxeScript : MonoBehaviour {
         PickaxeScript.ShouldTrackSwinging = false;
         LeanTween.moveLocal(gameObject, positionToPulse, 1.0f);
         LeanTween.rotateLocal(gameObject, rotationToPulse, 1.0f).setOnComplete(() => {
-          AudioManager.audioPlay(heartExplosionSound, 1);
+          ResourceManager.AudioManager.audioPlay(heartExplosionSound, 1);
           StartCoroutine(resizePulse());
         });   
     }
@@ -94,7 +94,7 @@ public class HeartPickaxeScript : MonoBehaviour {
         // One mob every rateMobToSpawn seconds while the power is active, e.g. 0.5 s gives two per
         // second.
         while (PickaxePowerController.IsActive) {
-            MobController.ShowAnyMobIgnoreBiome();
+            ResourceManager.MobController.ShowAnyMobIgnoreBiome();
             yield return waitForSeconds;
         }
         LeanTween.scale(gameObject, new Vector3(initialScale, initialScale, initialScale), 1.0f).setEaseInCirc();

@@ -179,7 +179,7 @@ public class KongregateAPIBehaviour : MonoBehaviour {
             itemDictionary.TryGetValue(id, out item);
             if (!String.IsNullOrEmpty(item))
             {
-                PFRecieptValidation.kongregateVerify(item);
+                PFRecieptValidation.kongregateVerify(item, true);
                 itemDictionary.Remove(id);
             }
         } 

@@ -1,5 +1,5 @@
 using EZCameraShake;
-using ResourceManager;
+using static ResourceManager;
 using System.Collections;
 using UnityEngine;
 
@@ -28,7 +28,7 @@ public class LightningPickaxeScript : MonoBehaviour {
     private void OnDestroy() {
         // Restores the light and fade in case this object is destroyed mid-storm.
         MasterLightScript.masterLightScriptReference.ResetLightIntensity();
-        FadeGUI.ResetFade();
+        ResourceManager.FadeGUI.ResetFade();
         PickaxePowerController.PickaxePowerEvent -= CheckPowerEvent;
     }
 
@@ -39,15 +39,15 @@ public class LightningPickaxeScript : MonoBehaviour {
     }
 
     private IEnumerator lightningStorm(bool isStarting) {
-        AudioManager.audioPlay(startOfLightningStormAudio,1);
+        ResourceManager.AudioManager.audioPlay(startOfLightningStormAudio,1);
         MasterLightScript.masterLightScriptReference.FadeLightIntensity(1.0f, 0.3f, false);
         yield return new WaitForSeconds(1.5f);
         if (isStarting) {
-            AudioManager.audioPlay(flashLightAudio, 1);
-            FadeGUI.SetColor(Color.white);
-            FadeGUI.FadeIn(0.1f);
+            ResourceManager.AudioManager.audioPlay(flashLightAudio, 1);
+            ResourceManager.FadeGUI.SetColor(Color.white);
+            ResourceManager.FadeGUI.FadeIn(0.1f);
             yield return new WaitForSeconds(0.1f);
-            FadeGUI.FadeOut(0.5f);
+            ResourceManager.FadeGUI.FadeOut(0.5f);
             // Magnitude 3, roughness 16.29, 1 s fade in and 1 s fade out, with position influence
             // only.
             CameraShaker.Instance.ShakeOnce(3.0f, 16.29f, 1.0f, 1.0f, new Vector3(0.4f, 0.15f, 0), new Vector3(0, 0, 0));

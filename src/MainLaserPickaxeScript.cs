@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using EZCameraShake;
 
-using ResourceManager;
+using static ResourceManager;
 
 /// <summary>
 /// Touch lasers: extends the beams at start, fires them at the touched point after a short hold,
@@ -259,11 +259,11 @@ public class MainLaserPickaxeScript : MonoBehaviour {
 
     private IEnumerator startPickaxePower() {
         pauseBeforePickaxePower = true; // This is necessary because the new lasers are brighter than the old ones and can't be overridden by the fade to white effect
-        FadeGUI.SetColor(Color.white);
-        FadeGUI.FadeIn(0.1f);
-        AudioManager.audioPlay(ppActiveAudioClip, 1);
+        ResourceManager.FadeGUI.SetColor(Color.white);
+        ResourceManager.FadeGUI.FadeIn(0.1f);
+        ResourceManager.AudioManager.audioPlay(ppActiveAudioClip, 1);
         yield return new WaitForSeconds(0.1f);
-        FadeGUI.FadeOut(0.5f);
+        ResourceManager.FadeGUI.FadeOut(0.5f);
         SetActivePowerPitch(true);
         pauseBeforePickaxePower = false;
         // The shake fades in over half the base duration and out over the other half, e.g. 10 s
@@ -277,9 +277,9 @@ public class MainLaserPickaxeScript : MonoBehaviour {
     }
 
     private IEnumerator endPickaxePower() {
-        AudioManager.audioPlay(ppEndAudioClip, 0.5f);
-        FadeGUI.SetColor(Color.white);
-        FadeGUI.FadeInWithHold(0.5f, 1.0f);
+        ResourceManager.AudioManager.audioPlay(ppEndAudioClip, 0.5f);
+        ResourceManager.FadeGUI.SetColor(Color.white);
+        ResourceManager.FadeGUI.FadeInWithHold(0.5f, 1.0f);
         // Matches the 0.5 + 1.0 passed to the fade, so the downgrade happens at its end.
         yield return new WaitForSeconds(1.5f);
         SetActivePowerPitch(false);
@@ -324,7 +324,7 @@ public class MainLaserPickaxeScript : MonoBehaviour {
         } else {
             // The init sound plays once, when the side beams begin extending.
             if (!initAudioPlayed) {
-                AudioManager.audioPlay(initLasersAudioClip, 0.1f);
+                ResourceManager.AudioManager.audioPlay(initLasersAudioClip, 0.1f);
                 initAudioPlayed = true;
             }
             for (int i = 0; i < leftLaserEndPosObject.Length; i++) {

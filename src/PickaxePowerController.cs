@@ -34,7 +34,8 @@ public static class PickaxePowerController
         LevelUp,
         LevelDown,
         LevelUpOne,
-        LevelUpTwo
+        LevelUpTwo,
+        StartToActive
     }
 
     public static event Action<PowerState> PickaxePowerEvent;
@@ -174,6 +175,7 @@ public static class PickaxePowerController
             // Active returns early, so the event fires before cooldown, duration and the fire
             // count are set.
             case PowerState.Active:
+                if (CurrentPowerState != PowerState.Active) SignalPickaxePowerTransitionEvent(PowerStateTransition.StartToActive);
                 CurrentPowerState = powerState;
                 SignalPickaxePowerEvent(CurrentPowerState);
 

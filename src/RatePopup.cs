@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Struts;
+using static Struts;
 
 public class RatePopup : PopupView
 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using ResourceManager;
+using static ResourceManager;
 using UnityEngine;
 
 public class RetroPickaxeScript : MonoBehaviour
@@ -31,7 +31,7 @@ public class RetroPickaxeScript : MonoBehaviour
 		}
 		else if (pState == PickaxePowerController.PowerState.End)
 		{
-			AudioManager.audioPlay(endEffectClip, 1);
+			ResourceManager.AudioManager.audioPlay(endEffectClip, 1);
 		}
 	}
 
@@ -39,6 +39,6 @@ public class RetroPickaxeScript : MonoBehaviour
 	{
 		// Music starts 0.5 s after activation. States other than Active and End are ignored.
 		yield return new WaitForSeconds(0.5f);
-		AudioManager.audioPlay(startMusic, 1);
+		ResourceManager.AudioManager.audioPlay(startMusic, 1);
 	}
 }

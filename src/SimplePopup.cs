@@ -26,12 +26,19 @@ public class SimplePopup : PopupView {
     GUIStyle buttonStyle_s;
     Texture2D buttonTexture;
 
+    // showCB adds a close button in the top right corner; isNonCancellable leaves no way to close it.
+    bool showCB;
+    bool isNonCancellable;
+    LTRect closeButton;
+
 
 
     // Usage: simpleMessageSetup = new SimplePopup(STATIC STRING FOR TITLE, RUNTIME STRING FOR MESSAGE);
-    public SimplePopup (string pTitle, string pMessage, bool ErrorSound = false) {
+    public SimplePopup (string pTitle, string pMessage, bool ErrorSound = false, bool showCB = false, bool isNonCancellable = false) {
 
         // var init
+        this.showCB = showCB && !isNonCancellable;
+        this.isNonCancellable = isNonCancellable;
         title = pTitle;
         message = pMessage;
         okayString = "Okay";
@@ -53,6 +60,7 @@ public class SimplePopup : PopupView {
         // Shadow copy offset by 1% of the button height. Its text is drawn in black underneath the
         // real label.
         okayButton_s = new LTRect(okayButton.x + (okayButton.height * 0.01f), okayButton.y + (okayButton.height * 0.01f), okayButton.width, okayButton.height, 0f);
+        closeButton = new LTRect(backgroundRect.x + backgroundRect.width - titleRect.height * 1.2f, backgroundRect.y + titleRect.height * 0.2f, titleRect.height, titleRect.height, 0f);
 
 
         // Just Preset Content styling so nothing will be hard coded/custom Art
@@ -80,7 +88,7 @@ public class SimplePopup : PopupView {
 
         // okayButton_s is not animated. The shadow text stays at its final position while the
         // button animates in.
-        animationRects = new LTRect[] { backgroundRect, titleRect, messageRect, okayButton };
+        animationRects = new LTRect[] { backgroundRect, titleRect, messageRect, okayButton, closeButton };
     }
 
     public override void DrawView () {
@@ -91,15 +99,18 @@ public class SimplePopup : PopupView {
         GUI.Label(titleRect.rect, title, titleStyle);
         GUI.Label(messageRect.rect, message, messageStyle);
 
+        if (isNonCancellable) return;
+
         GUI.DrawTexture(okayButton.rect, buttonTexture);
         // The shadow label must be drawn before the main label so that it appears behind it.
         GUI.Label(okayButton_s.rect, okayString, buttonStyle_s);
         GUI.Label(okayButton.rect, okayString, buttonStyle);
+        if (showCB) GUI.Label(closeButton.rect, "X", titleStyle);
 
 
         // make it so info can be read before initiating any closing
         if (backgroundRect.alpha == 1) {
-            if (GUI.Button(okayButton.rect, GUIContent.none, GUIStyle.none)) {
+            if (GUI.Button(okayButton.rect, GUIContent.none, GUIStyle.none) || (showCB && GUI.Button(closeButton.rect, GUIContent.none, GUIStyle.none))) {
                 popUpComplete = true;
             }
         }

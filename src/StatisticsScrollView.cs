@@ -256,7 +256,7 @@ public class StatisticsScrollView : GUITouchScrollView {
         Stats.Add(dailyRecord);
 
         // seasonal stuff
-        if (GameData.ACTIVE_SEASON != SeasonDirector.SeasonTypes.OffSeason)
+        if (GameData.ACTIVE_SEASON != Struts.SpecialEvent.None)
         {
             seasonLine = new StatLine("Curent Season: ", false);
             seasonLine.update(Translation.GetLocString(GameData.ACTIVE_SEASON));
@@ -328,14 +328,14 @@ public class StatisticsScrollView : GUITouchScrollView {
         
         // A season starting after construction adds its row at the end. When the season ends the
         // row is only hidden, so it is reused if a season returns.
-        if (GameData.ACTIVE_SEASON != SeasonDirector.SeasonTypes.OffSeason && seasonLine == null)
+        if (GameData.ACTIVE_SEASON != Struts.SpecialEvent.None && seasonLine == null)
         {
             seasonLine = new StatLine("Curent Season: ", false);
             seasonLine.update(Translation.GetLocString(GameData.ACTIVE_SEASON));
             seasonLine.Enabled = true;
             Stats.Add(seasonLine);
         }
-        else if(GameData.ACTIVE_SEASON == SeasonDirector.SeasonTypes.OffSeason && seasonLine != null)
+        else if(GameData.ACTIVE_SEASON == Struts.SpecialEvent.None && seasonLine != null)
         {
             seasonLine.Enabled = false;
         }

@@ -1,5 +1,5 @@
 using System.Collections;
-using ResourceManager;
+using static ResourceManager;
 using UnityEngine;
 
 public class TorchPickaxeScript : MonoBehaviour
@@ -56,7 +56,7 @@ public class TorchPickaxeScript : MonoBehaviour
 		// second later, after the reset below has run.
 		if (GameData.currentBiome.biomeLocation != Struts.Biomes.Ocean && GameData.currentBiome.biomeLocation != Struts.Biomes.Moon)
 		{
-			AudioManager.Play(AudioLabel.TorchFire, 1f);
+			ResourceManager.AudioManager.Play(AudioLabel.TorchFire, 1f);
 			StartCoroutine(DelayLightTorch());
 		}
 		ResetTorchEmission();
@@ -72,13 +72,13 @@ public class TorchPickaxeScript : MonoBehaviour
 		{
 			if (GameData.currentBiome.biomeLocation == Struts.Biomes.Ocean)
 			{
-				AudioManager.audioPlay(onBubblesClip, 1);
+				ResourceManager.AudioManager.audioPlay(onBubblesClip, 1);
 				// Ocean gets bubbles; every other biome, the Moon included, gets fire.
 				onFireBubbles.emissionRate = bubbleEmitRate;
 			}
 			else
 			{
-				AudioManager.audioPlay(onFireClip, 1);
+				ResourceManager.AudioManager.audioPlay(onFireClip, 1);
 				onFireRegular.emissionRate = fireEmitRate;
 			}
 		}
@@ -138,7 +138,7 @@ public class TorchPickaxeScript : MonoBehaviour
 
 	private IEnumerator DelayLightTorch()
 	{
-		AudioManager.Play(AudioLabel.TorchFire, 1f);
+		ResourceManager.AudioManager.Play(AudioLabel.TorchFire, 1f);
 		yield return new WaitForSeconds(1f);
 		TorchFire.emissionRate = flameEmitRate;
 		TorchFireSmoke.emissionRate = smokeEmitRate;

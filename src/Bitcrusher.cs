@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Retro sound filter on the game's audio: fewer bits and a lower sample rate while the retro
+/// pickaxe is out.
+/// </summary>
+public class Bitcrusher : MonoBehaviour
+{
+    public static bool RetroActive { get; private set; }
+    private static Bitcrusher instance;
+
+    public int bitDepth = 6;
+    public int sampleRateReduction = 4;
+
+    void Awake()
+    {
+        instance = this;
+        enabled = RetroActive;
+    }
+
+    public static void RetroEffect(bool flag)
+    {
+        RetroActive = flag;
+        if (instance != null)
+        {
+            instance.enabled = flag;
+        }
+    }
+}

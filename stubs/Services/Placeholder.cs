@@ -1,2 +1,0 @@
-// Stand-in placeholder; replaced by the SDK stand-ins.
-namespace PlayFab { }
