@@ -17,7 +17,6 @@ static class Program
 		string dataDir = Path.Combine(Path.GetTempPath(), "gamedata");
 		for (int i = 0; i < args.Length - 1; i++)
 			if (args[i] == "--data") dataDir = args[i + 1];
-		Directory.CreateDirectory(dataDir);
 
 		// Commands are read on their own thread and run between frames on the main thread.
 		var commands = new BlockingCollection<string>();
@@ -31,22 +30,25 @@ static class Program
 		EngineHost.Start(dataDir, 640, 1136);
 		reader.Start();
 
+		// Time runs in ticks of a frame; while the app is paused (in the background) no frame runs,
+		// but the clock and the waits go on.
 		var clock = Stopwatch.StartNew();
 		long frame = 0, waitUntilFrame = 0;
+		bool paused = false;
 		while (!EngineHost.QuitRequested)
 		{
 			// The next command runs once the last one's input has played out and its wait is over.
-			if (frame >= waitUntilFrame && EngineHost.InputIdle)
+			if (frame >= waitUntilFrame && (paused || EngineHost.InputIdle))
 			{
 				string cmd;
 				if (commands.TryTake(out cmd))
 				{
-					if (!Run(cmd.Trim(), frame, ref waitUntilFrame)) break;
+					if (!Run(cmd.Trim(), frame, ref waitUntilFrame, ref paused)) break;
 					continue;
 				}
 				if (commands.IsCompleted) break;
 			}
-			EngineHost.Frame(FrameTime);
+			if (!paused) EngineHost.Frame(FrameTime);
 			frame++;
 			int ahead = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);
 			if (ahead > 0) Thread.Sleep(ahead);
@@ -56,7 +58,7 @@ static class Program
 	}
 
 	/// <summary>Runs one command; false means quit.</summary>
-	static bool Run(string line, long frame, ref long waitUntilFrame)
+	static bool Run(string line, long frame, ref long waitUntilFrame, ref bool paused)
 	{
 		string[] a = line.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
 		if (a.Length == 0) return true;
@@ -73,8 +75,8 @@ static class Program
 				case "type": EngineHost.Type(rest); break;
 				case "key": EngineHost.Key(p[0]); break;
 				case "wait": waitUntilFrame = frame + (long)Math.Round(F(p[0]) / FrameTime); break;
-				case "pause": EngineHost.Pause(true); break;
-				case "resume": EngineHost.Pause(false); break;
+				case "pause": if (!paused) EngineHost.Pause(paused = true); break;
+				case "resume": if (paused) EngineHost.Pause(paused = false); break;
 				case "quit": return false;
 				default: Console.Error.WriteLine("unknown command: " + line); break;
 			}

@@ -15,6 +15,8 @@ public class ActiveQuadManager : MonoBehaviour
     public void changeMat(Biome b)
     {
         if (quadRenderer == null) quadRenderer = GetComponent<Renderer>();
+        if (b.getCurrentBlockHealth() <= 0) b.getNextLevel();   // a broken block gives way to the next one
         quadRenderer.material = b.getCurrentBlockMaterial();
+        GameData.SignalBlockMaterialUpdate();
     }
 }

@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Tutorial arrows. A crumb is a bobbing arrow above a button of the main screen, drawn here while
-/// the main screen shows no menu; a special crumb is only a flag, and the view that owns the
-/// button (chest store, gear store, inventory, biome menu and popup) draws its own arrow while the
-/// flag is set.
+/// the main screen shows no menu and takes input; a special crumb is only a flag, and the view
+/// that owns the button (chest store, gear store, inventory, biome menu and popup) draws its own
+/// arrow while the flag is set.
 /// </summary>
 public partial class BreadcrumbGUI : MonoBehaviour
 {
@@ -100,7 +100,7 @@ public partial class BreadcrumbGUI : MonoBehaviour
     {
         GUI.depth = CRUMB_GUI_DEPTH;
 
-        if (crumbs.Count == 0 || !ResourceManager.mainGUI.isDefaultGUI() || ResourceManager.PopupViewController.PopupActive())
+        if (crumbs.Count == 0 || !ResourceManager.mainGUI.isDefaultGUI() || !mainGUI.IsGUIinteractable(CRUMB_GUI_DEPTH))
         {
             return;
         }

@@ -88,7 +88,7 @@ public class ChestAnimation : MonoBehaviour
 
         if (readyToOpen)
         {
-            GUI.depth = 5;
+            GUI.depth = 2;
             if (tapStyle == null)
             {
                 tapStyle = new GUIStyle(GUIUtil.baseTextStyle);

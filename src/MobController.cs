@@ -80,7 +80,7 @@ public class MobController : MonoBehaviour
     void OnGUI()
     {
         if (activeMobs.Count == 0) return;
-        GUI.depth = 6;
+        GUI.depth = 2;
         foreach (Mob mob in activeMobs.ToArray())
         {
             mob.Draw();

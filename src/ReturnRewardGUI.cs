@@ -150,7 +150,7 @@ public class ReturnRewardGUI : MonoBehaviour
     void OnGUI()
     {
         if (closing && rBackground.alpha == 0) return;
-        GUI.depth = 1;
+        GUI.depth = 2;
 
         if (introAnimations)
         {

@@ -18,8 +18,9 @@ public class inventoryPop : MonoBehaviour
     private GUIStyle countStyle;
 
     private float PopSize { get { return Screen.height * 0.06f; } }
-    private Rect InventoryTarget { get { return new Rect(Screen.width * 0.08f, Screen.height * 0.9f, PopSize * 0.5f, PopSize * 0.5f); } }
-    private Rect RunicTarget { get { return new Rect(Screen.width * 0.85f, Screen.height * 0.02f, PopSize * 0.5f, PopSize * 0.5f); } }
+    // Into the middle of the Inventory button; runic into the runic count at the top right.
+    private Rect InventoryTarget { get { Vector2 c = ResourceManager.mainGUI.baseButton1_imgLoc.center; return new Rect(c.x - PopSize * 0.25f, c.y - PopSize * 0.25f, PopSize * 0.5f, PopSize * 0.5f); } }
+    private Rect RunicTarget { get { return new Rect(mainGUI.MainGUIArea.xMax - PopSize, Screen.height * 0.025f, PopSize * 0.5f, PopSize * 0.5f); } }
 
     void OnGUI()
     {

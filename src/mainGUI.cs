@@ -259,9 +259,12 @@ public partial class mainGUI : MonoBehaviour
 
     #region Menus
 
+    /// <summary>
+    /// No menu open and no GUI state taking the screen over.
+    /// </summary>
     public bool isDefaultGUI()
     {
-        return activeMenu == Menu.None;
+        return activeMenu == Menu.None && activeStates.Count == 0;
     }
 
     /// <summary>

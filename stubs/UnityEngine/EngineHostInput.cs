@@ -54,7 +54,9 @@ namespace UnityEngine
 		/// <summary>A key pressed for one frame, by KeyCode or Unity key name (Escape, Space, Return, ...).</summary>
 		public static void Key(string name)
 		{
-			KeyCode k = Input.ParseKey(name);
+			KeyCode k;
+			try { k = Input.ParseKey(name); }
+			catch (ArgumentException e) { Debug.LogWarning(e.Message); return; }
 			Enqueue(() => { Input.KeyPress(k, true); return true; }, () => { Input.KeyPress(k, false); return true; });
 		}
 
