@@ -32,10 +32,10 @@ static class Game
 		return ScreenRecord.Entries.LastOrDefault(e => e.Kind == kind && e.Text != null && e.Text.Contains(text));
 	}
 
-	/// <summary>Taps the centre of a button on the screen; fails with the screen if it is not there.</summary>
+	/// <summary>Taps the centre of a button (or of a label drawn on a blank button) on the screen; fails with the screen if it is not there.</summary>
 	public static void Tap(string text)
 	{
-		var e = Find(text);
+		var e = Find(text) ?? Find(text, "Label");
 		Assert.True(e != null, "no button \"" + text + "\" on screen:\n" + Screen());
 		TapAt(e.Rect.center.x, e.Rect.center.y);
 	}
