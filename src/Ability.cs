@@ -167,7 +167,7 @@ public class Ability
 	{
 		this.DurationText = string.Empty;
 		this.BaseCoolDown = baseCoolDownInSeconds;
-		this.CoolDown = baseCoolDownInSeconds;
+		this.CoolDown = 0;
 		this.CurrentAbilityState = AbilityState.Locked;
 		this.Level = 0;
 	}

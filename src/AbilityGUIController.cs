@@ -152,7 +152,7 @@ public class AbilityGUIController : MonoBehaviour
     {
         if (ability.CurrentAbilityState == Ability.AbilityState.InUse)
         {
-            return ability.AbilityShortName + "\nActive";
+            return ability.AbilityShortName + "\nActive " + Mathf.CeilToInt(ability.Duration);
         }
         if (ability.CurrentAbilityState == Ability.AbilityState.OnCoolDown || ability.CoolDown > 0)
         {

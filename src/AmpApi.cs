@@ -5,6 +5,8 @@
 public static class AmpApi {
 	// api paths
 	const string apiPathPrefix =				"https://codes-service.example";
+	// The AMP_API_URL environment variable, when set, replaces the base URL (e.g. a local codes service).
+	static string apiBase { get { return System.Environment.GetEnvironmentVariable("AMP_API_URL") ?? apiPathPrefix; } }
 	/// <summary>
 	/// Placeholders: {0} project, {1} player guid, {2} code.
 	/// </summary>
@@ -14,21 +16,21 @@ public static class AmpApi {
 	const string _receiptStatusPath =			"/api/purchase_status/?player_guid={0}&project={1}";
 
 	public static string AmpCodePath {
-		get { return (apiPathPrefix + _ampCodesPath); }
+		get { return (apiBase + _ampCodesPath); }
 		// The empty private setters do nothing; the getters always rebuild the path from the
-		// constants.
+		// base URL and the path constants.
 		private set { }
 	}
 	public static string VersionCheckPath {
-		get { return (apiPathPrefix + _versionCheckPath); }
+		get { return (apiBase + _versionCheckPath); }
 		private set { }
 	}
 	public static string ReceiptValidatePath {
-		get { return (apiPathPrefix + _receiptValidatePath); }
+		get { return (apiBase + _receiptValidatePath); }
 		private set { }
 	}
 	public static string ReceiptStatusPath {
-		get { return (apiPathPrefix + _receiptStatusPath); }
+		get { return (apiBase + _receiptStatusPath); }
 		private set { }
 	}
 

@@ -83,6 +83,8 @@ public class ChestAnimation : MonoBehaviour
         if (rewardView != null)
         {
             rewardView.DrawWindow();
+            // The window sets the main GUI's depth; it is raised so it sits above the menus.
+            GUI.depth = 2;
             return;
         }
 

@@ -22,9 +22,11 @@ public class IAPController : MonoBehaviour {
         if (IAPInstance == null)
             IAPInstance = this;
 
-        // Only the mobile store handler is subscribed here, so PurchaseKongregate is never reached
-        // through PurchaseEvent.
-        PurchaseEvent += PurchaseMobile;
+        // The web portal build pays with the portal's currency, every other build through the store.
+        if (Application.platform == RuntimePlatform.WebGLPlayer)
+            PurchaseEvent += PurchaseKongregate;
+        else
+            PurchaseEvent += PurchaseMobile;
     }
 
     public static void Purchase(Struts.IAP iapToPurchase)

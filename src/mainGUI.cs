@@ -595,7 +595,7 @@ public partial class mainGUI : MonoBehaviour
             case "Daily Reward": DailyRewardsGUI.ShowDailyReward(0, true); break;
             case "Prestige": ResourceManager.PopupViewController.ShowPopup(new PrestigePopup()); break;
             case "Redeem Code": ResourceManager.PopupViewController.ShowPopup(new RedeemCodePopup()); break;
-            case "Share": ResourceManager.PopupViewController.ShowPopup(new SharePopup()); break;
+            case "Share": if (Application.platform == RuntimePlatform.WebGLPlayer) KongregateAPIBehaviour.Share(); else ResourceManager.PopupViewController.ShowPopup(new SharePopup()); break;
             case "Device Sync": ResourceManager.PopupViewController.ShowPopup(new DeviceSyncPopup()); break;
             case "Settings": OpenMenu(Menu.Settings); break;
             case "About": OpenMenu(Menu.About); break;

@@ -5,6 +5,9 @@ public class UnbiasedTime
 {
 	public static UnbiasedTime Instance { get; } = new UnbiasedTime();
 
-	public DateTime UtcNow() { return DateTime.UtcNow; }
+	/// <summary>Test-only: how far this clock runs ahead of the system clock, so a test can spend time away without waiting.</summary>
+	public static TimeSpan Offset;
+
+	public DateTime UtcNow() { return DateTime.UtcNow + Offset; }
 	public bool IsUsingSystemTime() { return true; }
 }

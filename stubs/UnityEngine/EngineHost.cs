@@ -39,6 +39,7 @@ namespace UnityEngine
 			var hooks = new List<KeyValuePair<MethodInfo, RuntimeInitializeLoadType>>();
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
+				if (!a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine")) continue; // only the game's assemblies hold the hooks
 				Type[] types;
 				try { types = a.GetTypes(); }
 				catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }

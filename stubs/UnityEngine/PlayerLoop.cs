@@ -165,6 +165,7 @@ namespace UnityEngine
 			RunInvokes();
 			ResumeCoroutines(c => c.Ready());
 			Call(StartPending(), "LateUpdate");
+			RunDestroys();   // as in Unity, what the frame destroyed is gone before rendering (and OnGUI)
 
 			var gui = new List<MonoBehaviour>();
 			foreach (MonoBehaviour mb in StartPending())

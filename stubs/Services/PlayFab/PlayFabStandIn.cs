@@ -39,12 +39,16 @@ namespace PlayFab
 		/// <summary>Test hook: the game balance (JSON) that RetrieveGameBalance hands out; null (the default) means none is stored, so the game keeps its own.</summary>
 		public static string GameBalance;
 
+		/// <summary>Test hook: fields (JSON) the server adds to VersionCheck's answer, e.g. a newer "latest" with "UpdateAvailable", a "force-list" or an "EventString"; null (the default) adds none.</summary>
+		public static string VersionCheckReply;
+
 		/// <summary>Test hook: forgets every account, the session, the stored balance and any callback not yet delivered.</summary>
 		public static void Reset()
 		{
 			accounts.Clear();
 			session = null;
 			GameBalance = null;
+			VersionCheckReply = null;
 			StandInQueue.Clear();
 		}
 
@@ -219,6 +223,7 @@ namespace PlayFab
 				["OfferwallAvailable"] = true,
 			};
 			if (a.Data.TryGetValue(SaveKey, out UserDataRecord rec)) r["LoadData"] = rec.Value;
+			if (VersionCheckReply != null) r.Merge(JObject.Parse(VersionCheckReply));
 			return r;
 		}
 
