@@ -12,36 +12,19 @@ public class AchievePopup : SimplePopup
 
 	private static string EarnedText()
 	{
-		string[] names = Enum.GetNames(typeof(Achievements.AcIds));
+		Array ids = Enum.GetValues(typeof(Achievements.AcIds));
 		StringBuilder list = new StringBuilder();
 		int earned = 0;
-		for (int i = 0; i < names.Length; i++)
+		foreach (Achievements.AcIds id in ids)
 		{
-			if (!GameData.achievementsEarned[i])
+			if (!GameData.achievementsEarned[(int)id])
 			{
 				continue;
 			}
 			list.Append(earned % 2 == 0 ? "\n" : ",  ");
-			list.Append(Spaced(names[i]));
+			list.Append(Translation.GetLocString(id));
 			earned++;
 		}
-		return "Earned " + earned + " of " + names.Length + (earned > 0 ? "\n" + list : "\n\nKeep mining to earn them!");
-	}
-
-	/// <summary>
-	/// "FirstBlockBroken" -> "First Block Broken".
-	/// </summary>
-	private static string Spaced(string name)
-	{
-		StringBuilder s = new StringBuilder();
-		for (int i = 0; i < name.Length; i++)
-		{
-			if (i > 0 && char.IsUpper(name[i]) && !char.IsUpper(name[i - 1]))
-			{
-				s.Append(' ');
-			}
-			s.Append(name[i]);
-		}
-		return s.ToString();
+		return "Earned " + earned + " of " + ids.Length + (earned > 0 ? "\n" + list : "\n\nKeep mining to earn them!");
 	}
 }

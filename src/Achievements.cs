@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,7 @@ using UnityEngine;
 public partial class Achievements
 {
     public static AchievementState AState = AchievementState.NotLoaded;
+    private static readonly List<AcIds> unshown = new List<AcIds>();
 
     private static readonly double[] BlockSteps = { 1, 1000, 10000, 100000, 1000000 };
     private static readonly AcIds[] BlockIds = { AcIds.FirstBlockBroken, AcIds.Blocks1000, AcIds.Blocks10000, AcIds.Blocks100000, AcIds.Blocks1000000 };
@@ -70,10 +72,22 @@ public partial class Achievements
     {
         if (GameData.achievementsEarned[(int)id]) return;
         GameData.achievementsEarned[(int)id] = true;
-        ResourceManager.gameLogic.StartCoroutineWithDelay(() => {
-            ResourceManager.PopupViewController.ShowPopup(new FlybyPopup("Achievement!", Translation.GetLocString(id), 1.5f), true);
-        }, noticeDelay);
+        unshown.Add(id);
+        ResourceManager.gameLogic.StartCoroutineWithDelay(ShowNotice, noticeDelay);
         CompletePendingAC(id);
+    }
+
+    /// <summary>
+    /// One fly-by names every achievement earned since the last one (a jump past several steps
+    /// earns them together); the player keeps mining under it.
+    /// </summary>
+    private static void ShowNotice()
+    {
+        if (unshown.Count == 0) return;
+        FlybyPopup notice = new FlybyPopup("Achievement!", string.Join("\n", unshown.ConvertAll(a => Translation.GetLocString(a)).ToArray()), 1.5f);
+        notice.passesInput = true;
+        unshown.Clear();
+        ResourceManager.PopupViewController.ShowPopup(notice, true);
     }
 
     private static void EarnSteps(double value, double[] steps, AcIds[] ids)

@@ -158,9 +158,9 @@ public class GearStoreScrollView : GUITouchScrollView {
 					}
 					break;
 				case Struts.ItemType.Companion:
-					// The companion row follows whichever companion GameData offers now, so
+					// The companion row follows whichever companion (and price) GameData offers now, so
 					// itemIndex is replaced here rather than fixed at construction.
-					if( firstLoad || itemIndex != GameData.randPPSitem ) {
+					if( firstLoad || itemIndex != GameData.randPPSitem || iCost.cost != GameData.randPPSitemCost || (int)iCost.currencyBlock != GameData.randBlockPPSitemIndex ) {
 						itemIndex = GameData.randPPSitem;
 						label = Translation.GetLocString( (Struts.PPSCompanion)itemIndex );
 						subLabel = "+" + Struts.getPPSCompanionStrength( (Struts.PPSCompanion)itemIndex ).ToString() + " PPS";
@@ -619,6 +619,9 @@ public class GearStoreScrollView : GUITouchScrollView {
 				GearStoreItemList.Add( new GearStoreItem( Struts.ItemType.BiomeSpecific, biomeItemIndexes[g] ) );
 			}
 		}
+
+		// the companion on offer (UpdateItem follows GameData's offer)
+		GearStoreItemList.Add( new GearStoreItem( Struts.ItemType.Companion, GameData.randPPSitem ) );
 
 		// specifically listed seasonal treasures 
 		GearStoreItemList.Add( new GearStoreItem( Struts.ItemType.SeasonalTreasure, (int)Struts.SeasonalTreasure.CandyCorn ) );

@@ -18,6 +18,11 @@ public abstract class PopupView
 	public bool customAnimations = false;
 
 	/// <summary>
+	/// True for a notice that only flies by: the screens under it keep taking taps.
+	/// </summary>
+	public bool passesInput = false;
+
+	/// <summary>
 	/// Played by IntroAnimations; null is silent.
 	/// </summary>
 	public ResourceManager.AudioLabel? popupJingle;

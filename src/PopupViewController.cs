@@ -48,6 +48,14 @@ public class PopupViewController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// True while the popup on top takes the taps from the screens under it.
+	/// </summary>
+	public bool InputBlocked()
+	{
+		return shown.Count > 0 && !shown[shown.Count - 1].passesInput;
+	}
+
+	/// <summary>
 	/// The type of the popup on top, or null when none is shown.
 	/// </summary>
 	public Type CurrentPopupType()

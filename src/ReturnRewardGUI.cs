@@ -204,6 +204,16 @@ public class ReturnRewardGUI : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // Destroyed with its scene without being closed: nothing is on screen any more.
+        if (instance == this)
+        {
+            instance = null;
+            RewardGUIActive = false;
+        }
+    }
+
     private void Close(bool animate)
     {
         if (closing) return;

@@ -76,6 +76,7 @@ public static class TimerController
 
     /// <summary>
     /// Subscribing to a timer not added yet creates it; it ticks once AddTimer gives it an interval.
+    /// A callback already subscribed stays subscribed once.
     /// </summary>
     public static void SubscribeToTimer(string name, Action callback)
     {
@@ -86,7 +87,10 @@ public static class TimerController
             timers.Add(name, t);
         }
         t.toRemove.Remove(callback);
-        t.toAdd.Add(callback);
+        if (!t.subscribers.Contains(callback) && !t.toAdd.Contains(callback))
+        {
+            t.toAdd.Add(callback);
+        }
     }
 
     public static void UnsubscribeToTimer(string name, Action callback)

@@ -8,7 +8,7 @@ using UnityEngine;
 /// The base buttons open the menus in the window between the read-out and the buttons (the left
 /// panel in landscape, beside the block); one menu is open at a time and the default GUI has
 /// none. The Menu button lists the rest: biomes, runic store, statistics, daily reward, prestige,
-/// codes, share, device sync, settings and about.
+/// codes, share, device sync, achievements, settings and about.
 /// </summary>
 public partial class mainGUI : MonoBehaviour
 {
@@ -89,7 +89,7 @@ public partial class mainGUI : MonoBehaviour
     private static readonly string[] moreMenuItems = new string[]
     {
         "Biomes", "Runic Store", "Statistics", "Daily Reward", "Prestige", "Redeem Code",
-        "Share", "Device Sync", "Settings", "About"
+        "Share", "Device Sync", "Achievements", "Settings", "About"
     };
     private static readonly string[] qualityNames = new string[] { "Low", "Medium", "High" };
 
@@ -231,7 +231,7 @@ public partial class mainGUI : MonoBehaviour
         {
             return false;
         }
-        if (ResourceManager.PopupViewController != null && ResourceManager.PopupViewController.PopupActive())
+        if (ResourceManager.PopupViewController != null && ResourceManager.PopupViewController.InputBlocked())
         {
             return depth <= POPUP_GUI_DEPTH;
         }
@@ -597,6 +597,7 @@ public partial class mainGUI : MonoBehaviour
             case "Redeem Code": ResourceManager.PopupViewController.ShowPopup(new RedeemCodePopup()); break;
             case "Share": if (Application.platform == RuntimePlatform.WebGLPlayer) KongregateAPIBehaviour.Share(); else ResourceManager.PopupViewController.ShowPopup(new SharePopup()); break;
             case "Device Sync": ResourceManager.PopupViewController.ShowPopup(new DeviceSyncPopup()); break;
+            case "Achievements": ResourceManager.PopupViewController.ShowPopup(new AchievePopup()); break;
             case "Settings": OpenMenu(Menu.Settings); break;
             case "About": OpenMenu(Menu.About); break;
         }

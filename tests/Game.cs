@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -16,13 +17,48 @@ static class Game
 	public static void Start(string dataDir = null)
 	{
 		EngineHost.Reset();
+		UnbiasedTime.Offset = TimeSpan.Zero;
+		// Static events (and the ad SDK's callbacks) outlive the engine too: drop the subscriptions of
+		// the previous run's objects, as a new process would (not before the first run: it would set
+		// up the game's classes before their scene).
+		if (DataDir != null)
+		foreach (Type t in typeof(GameData).Assembly.GetTypes().Append(typeof(SupersonicEvents)).Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && (t == typeof(SupersonicEvents) || t.GetEvent(f.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null))
+					f.SetValue(null, null);
+		bool restart = DataDir != null;
 		DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "minegame-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataDir);
 		EngineHost.Start(DataDir, 640, 1136);
+		// As a new process: the power meter's state, timer and block listener (set up once, by GameData, on
+		// the first scene), and no screen freeze left from an animation the last run cut short.
+		if (restart)
+		{
+			PickaxePowerController.CurrentPowerState = PickaxePowerController.PowerState.Ready;
+			PickaxePowerController.Init();
+			mainGUI.ClearGUIState();
+			PickaxeGO_Controller.isSwitchingPickaxe = false;
+		}
+		// The game's statics outlive the engine: start from a new game's data as a new process does,
+		// and let the load (on a worker thread) finish.
+		GameData.loadSucceeded = false;
+		GameData.resetData();
+		for (int i = 0; i < GameData.tutorialStates.Length; i++) GameData.tutorialStates[i] = true;   // resetData leaves these
+		GameData.AchievementPopUpReply = false; Achievements.AState = Achievements.AchievementState.NotLoaded;
 		Run(3);
+		for (int i = 0; i < 100 && !GameData.loadSucceeded; i++) { Thread.Sleep(20); Run(0.1f); }
 	}
 
 	public static void Run(float seconds) { EngineHost.Run(seconds); }
+
+	/// <summary>The app goes to the background for that many seconds (the game's clock jumps ahead), comes back, then 2 s of frames.</summary>
+	public static void Away(double seconds)
+	{
+		EngineHost.Pause(true);
+		UnbiasedTime.Offset += TimeSpan.FromSeconds(seconds);
+		EngineHost.Pause(false);
+		Run(2);
+	}
 
 	public static string Screen() { return EngineHost.Screen(); }
 
@@ -40,11 +76,15 @@ static class Game
 		TapAt(e.Rect.center.x, e.Rect.center.y);
 	}
 
+	static readonly System.Diagnostics.Stopwatch sinceTap = System.Diagnostics.Stopwatch.StartNew();
+
 	public static void TapAt(float x, float y, int fingers = 1)
 	{
-		Thread.Sleep(60); // the game ignores taps closer than 50 ms of real time
+		int wait = 60 - (int)sinceTap.ElapsedMilliseconds;   // the game ignores taps closer than 50 ms of real time
+		if (wait > 0) Thread.Sleep(wait);
 		EngineHost.Tap(x, y, fingers);
 		while (!EngineHost.InputIdle) EngineHost.Frame(1f / 30f);
+		sinceTap.Restart();
 		Run(1);
 	}
 }
