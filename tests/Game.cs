@@ -76,15 +76,11 @@ static class Game
 		TapAt(e.Rect.center.x, e.Rect.center.y);
 	}
 
-	static readonly System.Diagnostics.Stopwatch sinceTap = System.Diagnostics.Stopwatch.StartNew();
-
 	public static void TapAt(float x, float y, int fingers = 1)
 	{
-		int wait = 60 - (int)sinceTap.ElapsedMilliseconds;   // the game ignores taps closer than 50 ms of real time
-		if (wait > 0) Thread.Sleep(wait);
+		Thread.Sleep(60); // the game ignores taps closer than 50 ms of real time
 		EngineHost.Tap(x, y, fingers);
 		while (!EngineHost.InputIdle) EngineHost.Frame(1f / 30f);
-		sinceTap.Restart();
 		Run(1);
 	}
 }
