@@ -336,6 +336,7 @@ public class SocialTests
 	public void Share_FacebookPaysOnceADayTwitterOpensTheIntent()
 	{
 		StartPlayer();
+		GameData.lastShareDayOfTheYear = 0; // not shared today (the game's resetData keeps this)
 		int runic = RunicDust.GetRunic();
 		MenuItem("Share");
 		Game.Run(1);
@@ -367,6 +368,7 @@ public class SocialTests
 	public void Notifications_PromptAfterChestThenPublishedOnPauseClearedOnResume()
 	{
 		StartPlayer();
+		GameData.pushNotifPermRequested = false; // never asked (the game's resetData keeps this)
 		GameData.pushNotifPermPromptChestsRemaining = 0; // chests were opened before, their price explained
 		GameData.DisableTutorial(Struts.TutorialType.ChestCost);
 		GameData.EarnPicks(GameData.currentSMChestCost);
