@@ -12,7 +12,6 @@ public class CreepMob : Mob
     private const float BLOCK_LOSS_FRACTION = 0.05f;
 
     private float fuseLeft;
-    private int tapsLeft;
 
     public override void Begin(bool purchased)
     {
@@ -35,15 +34,8 @@ public class CreepMob : Mob
         if (fuseLeft <= 0) Explode();
     }
 
-    protected override void Tapped()
+    protected override void Popped()
     {
-        tapsLeft--;
-        if (tapsLeft > 0)
-        {
-            Bump();
-            return;
-        }
-        IsFinished = true;
         GameData.creepersExploded++;
         ResourceManager.ParticleSystemManager.OnCreepExplosion();
         Reward(BlockIndex.GunPowder, Random.Range(1, 4));

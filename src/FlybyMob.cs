@@ -13,7 +13,6 @@ public partial class FlybyMob : Mob
     public bool playFailSound = true;
 
     private FlybyType flybyType;
-    private int tapsLeft;
 
     public FlybyMob(FlybyType type)
     {
@@ -34,15 +33,8 @@ public partial class FlybyMob : Mob
         ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.FlyBy);
     }
 
-    protected override void Tapped()
+    protected override void Popped()
     {
-        tapsLeft--;
-        if (tapsLeft > 0)
-        {
-            Bump();
-            return;
-        }
-        IsFinished = true;
         switch (flybyType)
         {
             case FlybyType.TumbleWeed:

@@ -9,6 +9,7 @@ public abstract class Mob
     protected LTRect rect;
     protected Texture2D texture;
     protected bool purchased;
+    protected int tapsLeft;
 
     public bool IsFinished { get; protected set; }
 
@@ -24,11 +25,21 @@ public abstract class Mob
         GUI.DrawTexture(rect.rect, texture);
         if (GUI.Button(rect.rect, GUIContent.none, GUIStyle.none))
         {
-            Tapped();
+            tapsLeft--;
+            if (tapsLeft > 0)
+            {
+                Bump();
+                return;
+            }
+            IsFinished = true;
+            Popped();
         }
     }
 
-    protected abstract void Tapped();
+    /// <summary>
+    /// Its last tap landed: the mob is done and pays its reward.
+    /// </summary>
+    protected abstract void Popped();
 
     /// <summary>
     /// Taken off screen (e.g. on a biome change) with no reward and no harm.

@@ -75,45 +75,15 @@ public class TutorialController : MonoBehaviour
     {
         Rect? location = CrumbLocation(type);
 
-        if (enabled)
+        if (location.HasValue)
         {
-            if (location.HasValue) { ResourceManager.breadcrumbGUI.CreateCrumb(location.Value); }
-            switch (type)
-            {
-                case Struts.TutorialType.Chest:
-                    ResourceManager.breadcrumbGUI.SetSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.Chest);
-                    break;
-                case Struts.TutorialType.PickaxeUnlock:
-                    ResourceManager.breadcrumbGUI.SetSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.ClayPickaxe);
-                    break;
-                case Struts.TutorialType.PPS:
-                    ResourceManager.breadcrumbGUI.SetSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.Boots);
-                    break;
-                case Struts.TutorialType.Biome:
-                    ResourceManager.breadcrumbGUI.SetSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.BiomeDesert);
-                    ResourceManager.breadcrumbGUI.SetSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.BiomeUnlock);
-                    break;
-            }
+            if (enabled) { ResourceManager.breadcrumbGUI.CreateCrumb(location.Value); }
+            else { ResourceManager.breadcrumbGUI.ClearCrumb(location.Value); }
         }
-        else
+        foreach (BreadcrumbGUI.SpecialCrumbs crumb in SpecialCrumbsOf(type))
         {
-            if (location.HasValue) { ResourceManager.breadcrumbGUI.ClearCrumb(location.Value); }
-            switch (type)
-            {
-                case Struts.TutorialType.Chest:
-                    ResourceManager.breadcrumbGUI.ClearSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.Chest);
-                    break;
-                case Struts.TutorialType.PickaxeUnlock:
-                    ResourceManager.breadcrumbGUI.ClearSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.ClayPickaxe);
-                    break;
-                case Struts.TutorialType.PPS:
-                    ResourceManager.breadcrumbGUI.ClearSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.Boots);
-                    break;
-                case Struts.TutorialType.Biome:
-                    ResourceManager.breadcrumbGUI.ClearSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.BiomeDesert);
-                    ResourceManager.breadcrumbGUI.ClearSpecialCrumb(BreadcrumbGUI.SpecialCrumbs.BiomeUnlock);
-                    break;
-            }
+            if (enabled) { ResourceManager.breadcrumbGUI.SetSpecialCrumb(crumb); }
+            else { ResourceManager.breadcrumbGUI.ClearSpecialCrumb(crumb); }
         }
 
         if (enabled && holdLock)
@@ -152,6 +122,18 @@ public class TutorialController : MonoBehaviour
     /// <summary>
     /// The main screen button that leads to a step; null for steps without one.
     /// </summary>
+
+    private static BreadcrumbGUI.SpecialCrumbs[] SpecialCrumbsOf(Struts.TutorialType type)
+    {
+        switch (type)
+        {
+            case Struts.TutorialType.Chest: return new[] { BreadcrumbGUI.SpecialCrumbs.Chest };
+            case Struts.TutorialType.PickaxeUnlock: return new[] { BreadcrumbGUI.SpecialCrumbs.ClayPickaxe };
+            case Struts.TutorialType.PPS: return new[] { BreadcrumbGUI.SpecialCrumbs.Boots };
+            case Struts.TutorialType.Biome: return new[] { BreadcrumbGUI.SpecialCrumbs.BiomeDesert, BreadcrumbGUI.SpecialCrumbs.BiomeUnlock };
+            default: return new BreadcrumbGUI.SpecialCrumbs[0];
+        }
+    }
     private Rect? CrumbLocation(Struts.TutorialType type)
     {
         switch (type)
