@@ -211,6 +211,8 @@ public class StoreTests
 		Game.Tap("Potion\nLv 1");
 		Assert.Equal(Ability.AbilityState.InUse, PlayerController.Potion.CurrentAbilityState);
 		Assert.NotNull(Game.Find("Potion\nActive " + PlayerController.Potion.Duration));
+		Game.Run(1); // the potion is drunk at the end of its intro animation: its crit chance applies
+		Assert.Equal(PickaxeController.GetCritChance(PickaxeController.ActivePickaxe) + ((PotionCritAbility)PlayerController.Potion).CritChance, Damage.currentCritChance, 5);
 		Game.Tap("TNT\nLv 1");
 		Game.Run(1);
 		Assert.Equal(Ability.AbilityState.OnCoolDown, PlayerController.TNT.CurrentAbilityState);
