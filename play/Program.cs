@@ -71,6 +71,7 @@ static class Program
 				case "screen": Console.WriteLine(EngineHost.Screen()); break;
 				case "tap": EngineHost.Tap(F(p[0]), F(p[1]), p.Length > 2 ? int.Parse(p[2]) : 1); break;
 				case "hold": EngineHost.Hold(F(p[0]), F(p[1]), F(p[2])); break;
+				case "drag": EngineHost.Drag(F(p[0]), F(p[1]), F(p[2]), F(p[3])); break;
 				case "swing": EngineHost.Swing(); break;
 				case "type": EngineHost.Type(rest); break;
 				case "key": EngineHost.Key(p[0]); break;
