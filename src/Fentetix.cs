@@ -128,7 +128,7 @@ namespace Fentetix
 }
 
 /// <summary>
-/// Lets a unix timestamp be read as a time anywhere, without a using for Fentetix.
+/// Lets a unix timestamp be read as a time anywhere, without a using for the namespace above.
 /// </summary>
 public static class UnixTimeExtensions
 {

@@ -18,7 +18,7 @@ public class VersionPopup : ChoicePopup
 		}
 		if (string.IsNullOrEmpty(desc))
 		{
-			desc = "A new version of PickCrafter\nis available in the store.";
+			desc = "A new version is available\nin the store.";
 		}
 		Setup(title, desc, "Update", required ? null : "Later");
 		dismissable = !required;

@@ -3,7 +3,7 @@
 /// </summary>
 public class WelcomeV215Popup : SimplePopup
 {
-	public WelcomeV215Popup() : base("PickCrafter Updated!", "Welcome back, miner!\n\nThis update brings improvements\nand fixes all around the mine.")
+	public WelcomeV215Popup() : base("Updated!", "Welcome back, miner!\n\nThis update brings improvements\nand fixes all around the mine.")
 	{
 	}
 }

@@ -3,7 +3,7 @@
 /// </summary>
 public class WelcomeV220Popup : SimplePopup
 {
-	public WelcomeV220Popup() : base("PickCrafter 2.20", "Meet the <color=#FF6088>Heart Pickaxe</color>!\n\nSpread some love\nin the mine.")
+	public WelcomeV220Popup() : base("Version 2.20", "Meet the <color=#FF6088>Heart Pickaxe</color>!\n\nSpread some love\nin the mine.")
 	{
 		GameData.heartpick2017seen = true;
 	}

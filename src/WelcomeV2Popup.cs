@@ -3,7 +3,7 @@
 /// </summary>
 public class WelcomeV2Popup : SimplePopup
 {
-	public WelcomeV2Popup() : base("Welcome to PickCrafter 2!", "New biomes, pickaxes, gear\nand treasures await.\n\nEnjoy <color=#D732E3>20 Runic</color> on us\nfor playing since the start!")
+	public WelcomeV2Popup() : base("Welcome to version 2!", "New biomes, pickaxes, gear\nand treasures await.\n\nEnjoy <color=#D732E3>20 Runic</color> on us\nfor playing since the start!")
 	{
 	}
 }

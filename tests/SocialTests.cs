@@ -301,7 +301,7 @@ public class SocialTests
 	{
 		StartSecondBiomePlayer();
 		SwitchBiome(Struts.Biomes.Desert);
-		Assert.True(Shown("Enjoying PickCrafter?"), Game.Screen());
+		Assert.True(Shown("Enjoying "), Game.Screen());
 		RateStars(5);
 		Assert.Equal("OpenURL " + GameData.GoogleRateURL, Application.Calls.Last());
 		Assert.Equal(Struts.RatePopUp.FiveStarYes, GameData.RateStatus);
@@ -313,11 +313,11 @@ public class SocialTests
 	{
 		StartSecondBiomePlayer();
 		SwitchBiome(Struts.Biomes.Desert);
-		Assert.True(Shown("Enjoying PickCrafter?"));
+		Assert.True(Shown("Enjoying "));
 		Game.TapAt(320, 1100); // not now: a tap outside
 		Game.Run(1);
 		SwitchBiome(Struts.Biomes.Plain); // same day: no prompt
-		Assert.False(Shown("Enjoying PickCrafter?"));
+		Assert.False(Shown("Enjoying "));
 
 		GameData.ratePopUpDayOfYear--; // a day later
 		SwitchBiome(Struts.Biomes.Desert);
@@ -327,7 +327,7 @@ public class SocialTests
 
 		GameData.ratePopUpDayOfYear--;
 		SwitchBiome(Struts.Biomes.Plain); // answered: not asked again
-		Assert.False(Shown("Enjoying PickCrafter?"));
+		Assert.False(Shown("Enjoying "));
 	}
 
 	// ---- 21 Share

@@ -1,4 +1,4 @@
-// Stand-in for the codes service behind AmpApi: redeems the codes listed in codes.txt over HTTP on 127.0.0.1 and signs each reply with the game's own Fentetix.Encryption, as AMPCodes checks it.
+// Stand-in for the codes service behind AmpApi: redeems the codes listed in codes.txt over HTTP on 127.0.0.1 and signs each reply with the game's own Encryption.GenHashForAMPResponse, as AMPCodes checks it.
 using System;
 using System.Collections.Generic;
 using System.IO;

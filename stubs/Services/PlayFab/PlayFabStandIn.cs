@@ -210,7 +210,7 @@ namespace PlayFab
 			return r;
 		}
 
-		/// <summary>The current version is the game's own (Fentetix.Common.AppVersion); with the server time, the stored save to load and the offerwall flag.</summary>
+		/// <summary>The current version is the game's own (Common.AppVersion); with the server time, the stored save to load and the offerwall flag.</summary>
 		static JObject VersionCheck(Account a, string clientVersion)
 		{
 			string current = GameVersion() ?? clientVersion;
