@@ -18,19 +18,19 @@ public static class AmpApi {
 	public static string AmpCodePath {
 		get { return (apiBase + _ampCodesPath); }
 		// The empty private setters do nothing; the getters always rebuild the path from the
-		// base URL and the path constants.
+		// constants.
 		private set { }
 	}
 	public static string VersionCheckPath {
-		get { return (apiBase + _versionCheckPath); }
+		get { return (apiPathPrefix + _versionCheckPath); }
 		private set { }
 	}
 	public static string ReceiptValidatePath {
-		get { return (apiBase + _receiptValidatePath); }
+		get { return (apiPathPrefix + _receiptValidatePath); }
 		private set { }
 	}
 	public static string ReceiptStatusPath {
-		get { return (apiBase + _receiptStatusPath); }
+		get { return (apiPathPrefix + _receiptStatusPath); }
 		private set { }
 	}
 

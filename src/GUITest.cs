@@ -683,7 +683,7 @@ public class GUITest : MonoBehaviour {
         ResourceManager.PopupViewController.ShowPopup(new PurchaseRetryPopup(Struts.IAP.RunicLarge));
         ResourceManager.PopupViewController.ShowPopup(new RatePopup());
         ResourceManager.PopupViewController.ShowPopup(new RedeemCodePopup());
-        ResourceManager.PopupViewController.ShowPopup(new VersionPopup(null, null, false));
+        ResourceManager.PopupViewController.ShowPopup(new VersionPopup(null, null));
         ResourceManager.PopupViewController.ShowPopup(new SharePopup());
         ResourceManager.PopupViewController.ShowPopup(new FBPostPopup());
         ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Error", "Error loading achievements\n\nCheck:\nApplication Permissions"));
