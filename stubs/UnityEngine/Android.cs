@@ -17,11 +17,8 @@ namespace UnityEngine
 		protected AndroidJavaObject() { throw AndroidJavaException.None(); }
 		public void Dispose() { }
 		public IntPtr GetRawObject() { throw AndroidJavaException.None(); }
-		public IntPtr GetRawClass() { throw AndroidJavaException.None(); }
 		public void Call(string methodName, params object[] args) { throw AndroidJavaException.None(); }
 		public T Call<T>(string methodName, params object[] args) { throw AndroidJavaException.None(); }
-		public void CallStatic(string methodName, params object[] args) { throw AndroidJavaException.None(); }
-		public T CallStatic<T>(string methodName, params object[] args) { throw AndroidJavaException.None(); }
 		public T Get<T>(string fieldName) { throw AndroidJavaException.None(); }
 		public T GetStatic<T>(string fieldName) { throw AndroidJavaException.None(); }
 		public void Set<T>(string fieldName, T val) { throw AndroidJavaException.None(); }
@@ -31,11 +28,6 @@ namespace UnityEngine
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) { }
-	}
-
-	public class AndroidJavaProxy
-	{
-		public AndroidJavaProxy(string javaInterface) { throw AndroidJavaException.None(); }
 	}
 
 	public static class AndroidJNI

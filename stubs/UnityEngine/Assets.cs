@@ -31,15 +31,11 @@ namespace UnityEngine
 		internal Texture2D() { }
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 		Color[] Pixels { get { if (m_pixels == null || m_pixels.Length != width * height) { m_pixels = new Color[width * height]; for (int i = 0; i < m_pixels.Length; i++) m_pixels[i] = Color.white; } return m_pixels; } }
-		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-		public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
 		public Color32[] GetPixels32() { return Array.ConvertAll(Pixels, c => (Color32)c); }
-		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
+		public void SetPixels32(Color32[] colors) { Array.Copy(Array.ConvertAll(colors, c => (Color)c), Pixels, Math.Min(colors.Length, Pixels.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; m_pixels = null; return true; }
 	}
 
 	public class Shader : Object

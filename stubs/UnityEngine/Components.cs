@@ -67,7 +67,6 @@ namespace UnityEngine
 		public void Stop() { m_playing = false; }
 		public void Stop(bool withChildren) { Stop(); if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.m_playing = false; }
 		public void Clear() { }
-		public void Emit(int count) { }
 		public int GetParticles(Particle[] particles) { return 0; }
 		public void SetParticles(Particle[] particles, int size) { }
 	}
@@ -150,14 +149,10 @@ namespace UnityEngine
 		public float minEmission { get; set; } = 50f;
 		public float maxEmission { get; set; } = 50f;
 		public int particleCount { get { return 0; } }
-		public void Emit() { }
-		public void Emit(int count) { }
-		public void ClearParticles() { }
 	}
 	public sealed class ParticleAnimator : Component
 	{
 		public Color[] colorAnimation { get; set; } = { Color.white, Color.white, Color.white, Color.white, Color.white };
-		public bool autodestruct { get; set; }
 	}
 
 	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
@@ -178,23 +173,21 @@ namespace UnityEngine
 	}
 
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	/// <summary>Of mass 1.</summary>
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity += mode == ForceMode.Force ? force / mass * Time.fixedDeltaTime : mode == ForceMode.Impulse ? force / mass : force; }
+		public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity += mode == ForceMode.Force ? force * Time.fixedDeltaTime : force; }
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) angularVelocity += mode == ForceMode.Force ? torque / mass * Time.fixedDeltaTime : torque; }
+		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) angularVelocity += mode == ForceMode.Force ? torque * Time.fixedDeltaTime : torque; }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 
 	public struct Ray
@@ -252,10 +245,7 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		public Ray ScreenPointToRay(Vector3 p)

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 
 namespace UnityEngine
 {
@@ -17,16 +16,12 @@ namespace UnityEngine
 			if (FrameStarted != null) FrameStarted();
 		}
 
-		static int mainThreadId = -1;
-		/// <summary>True on the thread that started the engine (the one that runs the frames).</summary>
-		public static bool IsMainThread { get { return Thread.CurrentThread.ManagedThreadId == mainThreadId; } }
 		/// <summary>Set when the game called Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>Starts the player: data folder, screen size, saved prefs, then the [RuntimeInitializeOnLoadMethod] hooks (which build the scene).</summary>
 		public static void Start(string dataPath, int width, int height)
 		{
-			mainThreadId = Thread.CurrentThread.ManagedThreadId;
 			System.IO.Directory.CreateDirectory(dataPath);
 			Application.persistentDataPath = dataPath;
 			UnityEngine.Screen.SetSize(width, height);

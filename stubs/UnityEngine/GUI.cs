@@ -88,28 +88,6 @@ namespace UnityEngine
 			if (content != null && content.image != null) { w += content.image.width; h = Math.Max(h, content.image.height); }
 			return new Vector2(fixedWidth > 0 ? fixedWidth : w, fixedHeight > 0 ? fixedHeight : h);
 		}
-
-		/// <summary>The height of the content wrapped by words at that width.</summary>
-		public float CalcHeight(GUIContent content, float width)
-		{
-			if (fixedHeight > 0) return fixedHeight;
-			int perLine = Math.Max(1, (int)(width / CharWidth)), count = 0;
-			foreach (string line in Lines(content))
-			{
-				int used = -1;
-				count++;
-				foreach (string word in line.Split(' '))
-				{
-					if (used >= 0 && used + 1 + word.Length <= perLine) { used += 1 + word.Length; continue; }
-					if (used >= 0) count++;
-					count += Math.Max(0, (word.Length - 1) / perLine);
-					used = word.Length - (word.Length - 1) / perLine * perLine;
-				}
-			}
-			return count * lineHeight;
-		}
-
-		public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth) { minWidth = maxWidth = CalcSize(content).x; }
 	}
 
 	public class GUISkin : ScriptableObject
@@ -118,14 +96,12 @@ namespace UnityEngine
 		public GUIStyle label = new GUIStyle { name = "label", wordWrap = true, normal = { textColor = Color.white } };
 		public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter, normal = { textColor = Color.white } };
 		public GUIStyle box = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter, normal = { textColor = Color.white } };
-		public GUIStyle toggle = new GUIStyle { name = "toggle", normal = { textColor = Color.white } };
 		public GUIStyle textField = new GUIStyle { name = "textfield", clipping = TextClipping.Clip, normal = { textColor = Color.white } };
-		public GUIStyle textArea = new GUIStyle { name = "textarea", wordWrap = true, normal = { textColor = Color.white } };
 		public GUIStyle verticalScrollbar = new GUIStyle { name = "verticalscrollbar" };
 		public GUIStyle GetStyle(string styleName) { return FindStyle(styleName) ?? GUIStyle.none; }
 		public GUIStyle FindStyle(string styleName)
 		{
-			foreach (GUIStyle s in new[] { label, button, box, toggle, textField, textArea, verticalScrollbar })
+			foreach (GUIStyle s in new[] { label, button, box, textField, verticalScrollbar })
 				if (string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)) return s;
 			return null;
 		}
@@ -147,7 +123,6 @@ namespace UnityEngine
 		public static Vector2 GUIToScreenPoint(Vector2 guiPoint) { return GUIClip.ToScreen(guiPoint); }
 		public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) { return GUIClip.ToLocal(screenPoint); }
 
-		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { AroundPivot(Quaternion.Euler(0, 0, angle), Vector3.one, pivotPoint); }
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { AroundPivot(Quaternion.identity, new Vector3(scale.x, scale.y, 1), pivotPoint); }
 
 		static void AroundPivot(Quaternion q, Vector3 s, Vector2 pivot)
@@ -172,7 +147,7 @@ namespace UnityEngine
 		public static Color contentColor { get; set; } = Color.white;
 		/// <summary>Controls drawn while false do not react to input.</summary>
 		public static bool enabled { get; set; } = true;
-		/// <summary>Set when a control changed its value (a click, a toggle, typed text).</summary>
+		/// <summary>Set when a control changed its value (a click, typed text).</summary>
 		public static bool changed { get; set; }
 		/// <summary>This behaviour's drawing order: the lowest depth is on top and gets input first (from the next frame).</summary>
 		public static int depth { get { return GUIFrame.depth; } set { GUIFrame.depth = value; } }
@@ -263,46 +238,13 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, C(text), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, Texture image) { return Toggle(position, value, C(image), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, C(text), style); }
-		public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, C(image), style); }
-		/// <summary>Flips on a click; recorded with "[x] " or "[ ] " before its text.</summary>
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
-		{
-			int id = GUIFrame.NextId(3);
-			Event e = Current;
-			switch (e.type)
-			{
-				case EventType.MouseDown:
-					if (enabled && Hit(position)) { GUIUtility.hotControl = id; e.Use(); }
-					break;
-				case EventType.MouseUp:
-					if (GUIUtility.hotControl != id) break;
-					GUIUtility.hotControl = 0;
-					e.Use();
-					if (Hit(position)) { changed = true; return !value; }
-					break;
-				case EventType.Repaint:
-					Record("Toggle", position, (value ? "[x] " : "[ ] ") + content.text, content.image != null ? content.image : style.normal.background);
-					break;
-			}
-			return value;
-		}
-
 		public static string TextField(Rect position, string text) { return TextField(position, text, -1, skin.textField); }
 		public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, maxLength, skin.textField); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text, -1, style); }
 		/// <summary>A click gives it the keyboard; then typed characters are added (Backspace removes one), up to maxLength.</summary>
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return DoText(position, text, maxLength, style, false); }
+		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return DoText(position, text, maxLength, style); }
 
-		public static string TextArea(Rect position, string text) { return TextArea(position, text, -1, skin.textArea); }
-		public static string TextArea(Rect position, string text, int maxLength) { return TextArea(position, text, maxLength, skin.textArea); }
-		public static string TextArea(Rect position, string text, GUIStyle style) { return TextArea(position, text, -1, style); }
-		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return DoText(position, text, maxLength, style, true); }
-
-		static string DoText(Rect position, string text, int maxLength, GUIStyle style, bool multiline)
+		static string DoText(Rect position, string text, int maxLength, GUIStyle style)
 		{
 			int id = GUIFrame.NextId(2);
 			text = text ?? "";
@@ -314,15 +256,15 @@ namespace UnityEngine
 					break;
 				case EventType.KeyDown:
 					if (!enabled || GUIUtility.keyboardControl != id) break;
-					char c = e.character == '\r' ? '\n' : e.character;
+					char c = e.character;
 					if (e.keyCode == KeyCode.Backspace) { if (text.Length > 0) text = text.Substring(0, text.Length - 1); }
-					else if (c == '\n' && !multiline || (c < ' ' && c != '\n' && c != '\t')) break;
+					else if (c < ' ' && c != '\t') break;
 					else if (maxLength < 0 || text.Length < maxLength) text += c;
 					changed = true;
 					e.Use();
 					break;
 				case EventType.Repaint:
-					Record(multiline ? "TextArea" : "TextField", position, text, style.normal.background);
+					Record("TextField", position, text, style.normal.background);
 					break;
 			}
 			return text;
@@ -374,9 +316,6 @@ namespace UnityEngine
 			}
 			return Math.Max(lo, Math.Min(hi, value));
 		}
-
-		public static void BeginGroup(Rect position) { GUIClip.Push(position, Vector2.zero); }
-		public static void EndGroup() { GUIClip.Pop(); }
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return BeginScrollView(position, scrollPosition, viewRect, false, false); }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return BeginScrollView(position, scrollPosition, viewRect, GUIStyle.none, GUIStyle.none); }

@@ -73,7 +73,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>GUI.matrix plus the stack of groups and scroll views: offsets and clip rects (in points before the matrix).</summary>
+	/// <summary>GUI.matrix plus the stack of scroll views: offsets and clip rects (in points before the matrix).</summary>
 	internal static class GUIClip
 	{
 		struct Frame { public Vector2 offset; public Rect clip; }

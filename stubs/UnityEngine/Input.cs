@@ -27,12 +27,6 @@ namespace UnityEngine
 	public class Gyroscope
 	{
 		public bool enabled { get; set; }
-		public Quaternion attitude { get; set; } = Quaternion.identity;
-		public Vector3 rotationRate { get; set; }
-		public Vector3 rotationRateUnbiased { get { return rotationRate; } }
-		public Vector3 gravity { get { return new Vector3(0, -1, 0); } }
-		public Vector3 userAcceleration { get { return Input.acceleration - gravity; } }
-		public float updateInterval { get; set; } = 1f / 60f;
 	}
 
 	public static class Input
@@ -43,7 +37,7 @@ namespace UnityEngine
 		static Vector2 pointer;                 // GUI points, top-left origin
 		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
 		static readonly List<Touch> touchList = new List<Touch>();
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static readonly List<AccelerationEvent> accelEvents = new List<AccelerationEvent>();
 		/// <summary>The GUI events of this frame, played by GUIFrame between Layout and Repaint.</summary>
 		internal static readonly List<Event> guiEvents = new List<Event>();
@@ -66,18 +60,12 @@ namespace UnityEngine
 		public static Touch GetTouch(int i) { if (i < 0 || i >= touchCount) throw new ArgumentException("Index out of bounds."); return touchList[i]; }
 		public static Touch[] touches { get { return touchList.Take(touchCount).ToArray(); } }
 
-		public static bool GetKey(KeyCode k) { return keysHeld.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
-		public static bool GetKey(string name) { return GetKey(ParseKey(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
-		public static bool anyKey { get { return keysHeld.Count > 0 || held.Contains(true); } }
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || down.Contains(true); } }
 
 		public static int accelerationEventCount { get { return accelEvents.Count; } }
 		public static AccelerationEvent[] accelerationEvents { get { return accelEvents.ToArray(); } }
-		public static AccelerationEvent GetAccelerationEvent(int i) { return accelEvents[i]; }
 
 		/// <summary>Unity's key names ("space", "escape", "a", "1", "up", "enter") or KeyCode names.</summary>
 		internal static KeyCode ParseKey(string name)
@@ -109,7 +97,7 @@ namespace UnityEngine
 				touchList[i] = t;
 			}
 			Array.Clear(down, 0, 3); Array.Clear(up, 0, 3);
-			keysDown.Clear(); keysUp.Clear();
+			keysDown.Clear();
 			inputString = "";
 			accelEvents.Clear();
 			guiEvents.Clear();
@@ -121,7 +109,7 @@ namespace UnityEngine
 		{
 			pointer = Vector2.zero; touchList.Clear(); guiEvents.Clear(); accelEvents.Clear();
 			Array.Clear(held, 0, 3); Array.Clear(down, 0, 3); Array.Clear(up, 0, 3);
-			keysHeld.Clear(); keysDown.Clear(); keysUp.Clear();
+			keysDown.Clear();
 			inputString = ""; acceleration = Rest; gyro.enabled = false; multiTouchEnabled = true;
 		}
 
@@ -159,8 +147,8 @@ namespace UnityEngine
 
 		internal static void KeyPress(KeyCode k, bool press)
 		{
-			if (press) { keysHeld.Add(k); keysDown.Add(k); guiEvents.Add(new Event { type = EventType.KeyDown, keyCode = k, screenPosition = pointer }); }
-			else { keysHeld.Remove(k); keysUp.Add(k); guiEvents.Add(new Event { type = EventType.KeyUp, keyCode = k, screenPosition = pointer }); }
+			if (press) { keysDown.Add(k); guiEvents.Add(new Event { type = EventType.KeyDown, keyCode = k, screenPosition = pointer }); }
+			else guiEvents.Add(new Event { type = EventType.KeyUp, keyCode = k, screenPosition = pointer });
 			TouchScreenKeyboard.ReceiveKey(k, press);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object: names, the destroyed-object null rule, Instantiate, Destroy, Find.
+// Stand-in for UnityEngine.Object: names, the destroyed-object null rule, Instantiate, Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,10 +105,6 @@ namespace UnityEngine
 			if (!Alive(obj)) return;
 			PlayerLoop.ScheduleDestroy(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -124,27 +120,6 @@ namespace UnityEngine
 			if (target is GameObject go) go.transform.root.gameObject.m_dontDestroyOnLoad = true;
 			else if (Alive(target)) target.m_dontDestroyOnLoad = true;
 		}
-
-		// ---- Find
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in FindObjectsOfType(type)) return o;
-			return null;
-		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var res = new List<Object>();
-			foreach (GameObject go in Scene.Objects)
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsAssignableFrom(typeof(GameObject))) res.Add(go);
-				foreach (Component c in go.m_components)
-					if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) res.Add(c);
-			}
-			return res.ToArray();
-		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 	}
 
 	/// <summary>The scene: every live (non-template) game object.</summary>

@@ -48,8 +48,5 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static bool HasKey(string key) { lock (prefs) return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { lock (prefs) prefs.Remove(key); }
-		public static void DeleteAll() { lock (prefs) prefs.Clear(); }
 	}
 }

@@ -10,12 +10,12 @@ namespace UnityEngine
 	{
 		public sealed class Entry
 		{
-			/// <summary>Label, Button, RepeatButton, Box, DrawTexture, TextField, TextArea or Toggle.</summary>
+			/// <summary>Label, Button, RepeatButton, Box, DrawTexture or TextField.</summary>
 			public string Kind;
 			public string Text;
 			/// <summary>The texture's name, or null.</summary>
 			public string Texture;
-			/// <summary>Screen rect in GUI points (top-left origin), after GUI.matrix, groups and scroll views, clipped to them.</summary>
+			/// <summary>Screen rect in GUI points (top-left origin), after GUI.matrix and scroll views, clipped to them.</summary>
 			public Rect Rect;
 			public int Depth;
 			/// <summary>GUI.color's alpha when drawn.</summary>

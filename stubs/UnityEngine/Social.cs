@@ -31,9 +31,8 @@ namespace UnityEngine
 	public static class Social
 	{
 		static LocalUser user = new LocalUser();
-		/// <summary>Every achievement progress reported (id -> percent) and score reported (board -> score).</summary>
+		/// <summary>Every achievement progress reported (id -> percent).</summary>
 		public static readonly Dictionary<string, double> ReportedProgress = new Dictionary<string, double>();
-		public static readonly Dictionary<string, long> ReportedScores = new Dictionary<string, long>();
 
 		public static ILocalUser localUser { get { return user; } }
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
@@ -42,19 +41,11 @@ namespace UnityEngine
 			lock (ReportedProgress) ReportedProgress[achievementID] = progress;
 			if (callback != null) callback(true);
 		}
-		public static void ReportScore(long score, string board, Action<bool> callback)
-		{
-			Console.Error.WriteLine("[Social] ReportScore " + board + " " + score);
-			lock (ReportedScores) ReportedScores[board] = score;
-			if (callback != null) callback(true);
-		}
-		public static void ShowAchievementsUI() { Console.Error.WriteLine("[Social] ShowAchievementsUI"); }
 
 		internal static void Reset()
 		{
 			user = new LocalUser();
 			lock (ReportedProgress) ReportedProgress.Clear();
-			lock (ReportedScores) ReportedScores.Clear();
 		}
 	}
 }
