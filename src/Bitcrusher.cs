@@ -9,9 +9,6 @@ public class Bitcrusher : MonoBehaviour
     public static bool RetroActive { get; private set; }
     private static Bitcrusher instance;
 
-    public int bitDepth = 6;
-    public int sampleRateReduction = 4;
-
     void Awake()
     {
         instance = this;

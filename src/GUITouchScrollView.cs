@@ -23,9 +23,8 @@ public abstract class GUITouchScrollView
 	public Rect desktopScrollBarRect;
 	public Texture2D scrollThumbTexture;
 
-	// Set by SaveScrollPosition; DrawWindow applies it once after BeginScrollView.
+	// When set (with scrollPosition), DrawWindow keeps scrollPosition within the content once.
 	public bool savedScroll;
-	private Vector2 savedScrollPosition;
 
 	private bool dragging;
 	private Vector2 lastDragPos;
@@ -58,19 +57,9 @@ public abstract class GUITouchScrollView
 		get { return new Rect(windowRect.x + listMargin.x, windowRect.y + listMargin.y, listSize.x, listSize.y); }
 	}
 
-	/// <summary>
-	/// Keeps a scroll position for a rebuilt view to restore on its next draw.
-	/// </summary>
-	public void SaveScrollPosition(Vector2 position)
-	{
-		savedScrollPosition = position;
-		savedScroll = true;
-	}
-
 	public void RestoreSavedScrollPosition()
 	{
 		savedScroll = false;
-		scrollPosition = savedScrollPosition;
 		scrollPosition.y = Mathf.Clamp(scrollPosition.y, 0f, Mathf.Max(0f, scrollMax));
 	}
 

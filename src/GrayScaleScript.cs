@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class GrayScaleScript : MonoBehaviour
 {
-    public Texture textureRamp;
     public float effectAmount = 1f;
     public float rampOffset;
 }
