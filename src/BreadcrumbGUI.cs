@@ -7,8 +7,20 @@ using UnityEngine;
 /// that owns the button (chest store, gear store, inventory, biome menu and popup) draws its own
 /// arrow while the flag is set.
 /// </summary>
-public partial class BreadcrumbGUI : MonoBehaviour
+public class BreadcrumbGUI : MonoBehaviour
 {
+    /// <summary>
+    /// Hint arrows that point at one thing on screen rather than at a tutorial step.
+    /// </summary>
+    public enum SpecialCrumbs
+    {
+        ClayPickaxe,
+        Boots,
+        Chest,
+        BiomeUnlock,
+        BiomeDesert
+    }
+
     public static Texture2D breadCrumbTexture = Resources.Load("Textures/GUI/breadcrumb") as Texture2D;
 
     // Above the main GUI (5) and the ability buttons (4), below the popups (1).

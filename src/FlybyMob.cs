@@ -5,8 +5,19 @@ using UnityEngine;
 /// asteroids on the Moon). Tapped before it is gone, it drops its biome's shards; a guardian takes
 /// three taps.
 /// </summary>
-public partial class FlybyMob : Mob
+public class FlybyMob : Mob
 {
+    /// <summary>
+    /// The fly-by mobs: Mesa tumbleweed, Ocean starfish and guardian, Moon asteroid.
+    /// </summary>
+    public enum FlybyType
+    {
+        TumbleWeed,
+        Starfish,
+        Guardian,
+        Asteroid
+    }
+
     private const float CROSS_TIME = 5f;
 
     // The Coral pickaxe's starfish swarm turns this off.

@@ -45,11 +45,21 @@ public class MobController : MonoBehaviour
     {
         switch (Random.Range(0, 5))
         {
-            case 0: ShowMob(new FlybyMob(FlybyMob.FlybyType.TumbleWeed)); break;
-            case 1: ShowMob(new FlybyMob(FlybyMob.FlybyType.Starfish)); break;
-            case 2: ShowMob(new FlybyMob(FlybyMob.FlybyType.Guardian)); break;
-            case 3: ShowMob(new FlybyMob(FlybyMob.FlybyType.Asteroid)); break;
-            default: ShowMob(new CreepMob()); break;
+            case 0:
+                ShowMob(new FlybyMob(FlybyMob.FlybyType.TumbleWeed));
+                break;
+            case 1:
+                ShowMob(new FlybyMob(FlybyMob.FlybyType.Starfish));
+                break;
+            case 2:
+                ShowMob(new FlybyMob(FlybyMob.FlybyType.Guardian));
+                break;
+            case 3:
+                ShowMob(new FlybyMob(FlybyMob.FlybyType.Asteroid));
+                break;
+            default:
+                ShowMob(new CreepMob());
+                break;
         }
     }
 

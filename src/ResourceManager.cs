@@ -6,8 +6,78 @@ using System.Collections.Generic;
 /// Shared scene references and common art. The scene start sets the references; Awake loads the
 /// textures, colours, sounds and gem meshes every screen uses.
 /// </summary>
-public partial class ResourceManager : MonoBehaviour
+public class ResourceManager : MonoBehaviour
 {
+    // Keys of ResourceManager.audioClips, gemMeshes and gemMatierals.
+    public enum AudioLabel
+    {
+        BiomeUnlock,
+        BoneAward,
+        BoneSwitch,
+        CheerfulPopup,
+        ChestBigEnter,
+        ChestItem,
+        ChestItemPickaxe,
+        ChestItemSpecial,
+        ChestMenu,
+        ChestRareItem,
+        CritActivate,
+        DailyReward,
+        DetailPopup,
+        EnchantBlockBreak,
+        FlyBy,
+        GenericError,
+        IAPBuy,
+        InsufficientFunds,
+        PPSGearBuy,
+        PickaxePowerReady,
+        PreUpgradePick,
+        RefreshCooldowns,
+        RunicSFX,
+        SwitchPick,
+        TabClick,
+        TabSmallClick,
+        TorchFire,
+        UpgradeAbility,
+        UpgradePick
+    }
+
+    // Meshes (Cube, Ingot, IngotSquare, Pellets, Petals, Powder) and materials share one key set;
+    // a gem with its own mesh uses the same key for both.
+    public enum Gems
+    {
+        Cube,
+        Ingot,
+        IngotSquare,
+        Pellets,
+        Petals,
+        Powder,
+        AlienOozeDrop,
+        Aluminum,
+        Coal,
+        CoffeeBeans,
+        Coral,
+        Dandelion,
+        Diamond,
+        Emerald,
+        GlowStone,
+        Gold,
+        Iron,
+        Jade,
+        Lapis,
+        MoonRock,
+        NetherBrick,
+        NetherQuartz,
+        Orchid,
+        Pearl,
+        Prismarine,
+        Redstone,
+        Ruby,
+        Runic,
+        SpookyCandy,
+        Topaz
+    }
+
     #region Scene references
     public static GameLogic gameLogic;
     public static mainGUI mainGUI;

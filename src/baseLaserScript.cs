@@ -4,8 +4,22 @@ using UnityEngine;
 /// One beam of the laser pickaxe: shown and humming while started, with a texture per power level
 /// and a pitch that rises toward its maximum while it fires.
 /// </summary>
-public partial class baseLaserScript : MonoBehaviour
+public class baseLaserScript : MonoBehaviour
 {
+    // Which beam group a laser belongs to, and whether it is firing.
+    public enum LaserType
+    {
+        Primary,
+        Secondary,
+        Tertiary
+    }
+
+    public enum State
+    {
+        Start,
+        End
+    }
+
     public LaserType currentLaserType;
 
     [SerializeField]

@@ -10,7 +10,7 @@ using UnityEngine;
 /// none. The Menu button lists the rest: biomes, runic store, statistics, daily reward, prestige,
 /// codes, share, device sync, achievements, settings and about.
 /// </summary>
-public partial class mainGUI : MonoBehaviour
+public class mainGUI : MonoBehaviour
 {
     private enum Menu
     {
@@ -24,6 +24,16 @@ public partial class mainGUI : MonoBehaviour
         Biomes,
         Settings,
         More
+    }
+
+    /// <summary>
+    /// Screen states that take the main GUI over while they are toggled on.
+    /// </summary>
+    public enum GUIState
+    {
+        AdFetch,
+        DailyReward,
+        PickaxeAndChest
     }
 
     /// <summary>
@@ -274,11 +284,21 @@ public partial class mainGUI : MonoBehaviour
     {
         switch (activeMenu)
         {
-            case Menu.Inventory: inventoryView.ActionUnSubscribe(); break;
-            case Menu.GearStore: gearStoreView.ActionUnSubscribe(); break;
-            case Menu.RunicStore: runicStoreView.ActionUnSubscribe(); break;
-            case Menu.Statistics: statisticsView.ActionUnSubscribe(); break;
-            case Menu.About: aboutView.ActionUnSubscribe(); break;
+            case Menu.Inventory:
+                inventoryView.ActionUnSubscribe();
+                break;
+            case Menu.GearStore:
+                gearStoreView.ActionUnSubscribe();
+                break;
+            case Menu.RunicStore:
+                runicStoreView.ActionUnSubscribe();
+                break;
+            case Menu.Statistics:
+                statisticsView.ActionUnSubscribe();
+                break;
+            case Menu.About:
+                aboutView.ActionUnSubscribe();
+                break;
         }
         activeMenu = Menu.None;
     }
@@ -517,11 +537,21 @@ public partial class mainGUI : MonoBehaviour
 
         switch (activeMenu)
         {
-            case Menu.Inventory: inventoryView.DrawWindow(); break;
-            case Menu.ChestStore: chestStoreView.DrawWindow(); break;
-            case Menu.GearStore: gearStoreView.DrawWindow(); break;
-            case Menu.Statistics: statisticsView.DrawWindow(); break;
-            case Menu.About: aboutView.DrawWindow(); break;
+            case Menu.Inventory:
+                inventoryView.DrawWindow();
+                break;
+            case Menu.ChestStore:
+                chestStoreView.DrawWindow();
+                break;
+            case Menu.GearStore:
+                gearStoreView.DrawWindow();
+                break;
+            case Menu.Statistics:
+                statisticsView.DrawWindow();
+                break;
+            case Menu.About:
+                aboutView.DrawWindow();
+                break;
             case Menu.RunicStore:
                 runicStoreView.DrawWindow();
                 if (IronSourceObjectScript.IsOfferwallEnabled())
@@ -532,9 +562,15 @@ public partial class mainGUI : MonoBehaviour
                     }
                 }
                 break;
-            case Menu.Biomes: DrawBiomeMenu(interactable); break;
-            case Menu.Settings: DrawSettingsMenu(interactable); break;
-            case Menu.More: DrawMoreMenu(interactable); break;
+            case Menu.Biomes:
+                DrawBiomeMenu(interactable);
+                break;
+            case Menu.Settings:
+                DrawSettingsMenu(interactable);
+                break;
+            case Menu.More:
+                DrawMoreMenu(interactable);
+                break;
         }
     }
 
@@ -589,17 +625,46 @@ public partial class mainGUI : MonoBehaviour
     {
         switch (item)
         {
-            case "Biomes": OpenMenu(Menu.Biomes); break;
-            case "Runic Store": OpenMenu(Menu.RunicStore); break;
-            case "Statistics": OpenMenu(Menu.Statistics); break;
-            case "Daily Reward": DailyRewardsGUI.ShowDailyReward(0, true); break;
-            case "Prestige": ResourceManager.PopupViewController.ShowPopup(new PrestigePopup()); break;
-            case "Redeem Code": ResourceManager.PopupViewController.ShowPopup(new RedeemCodePopup()); break;
-            case "Share": if (Application.platform == RuntimePlatform.WebGLPlayer) KongregateAPIBehaviour.Share(); else ResourceManager.PopupViewController.ShowPopup(new SharePopup()); break;
-            case "Device Sync": ResourceManager.PopupViewController.ShowPopup(new DeviceSyncPopup()); break;
-            case "Achievements": ResourceManager.PopupViewController.ShowPopup(new AchievePopup()); break;
-            case "Settings": OpenMenu(Menu.Settings); break;
-            case "About": OpenMenu(Menu.About); break;
+            case "Biomes":
+                OpenMenu(Menu.Biomes);
+                break;
+            case "Runic Store":
+                OpenMenu(Menu.RunicStore);
+                break;
+            case "Statistics":
+                OpenMenu(Menu.Statistics);
+                break;
+            case "Daily Reward":
+                DailyRewardsGUI.ShowDailyReward(0, true);
+                break;
+            case "Prestige":
+                ResourceManager.PopupViewController.ShowPopup(new PrestigePopup());
+                break;
+            case "Redeem Code":
+                ResourceManager.PopupViewController.ShowPopup(new RedeemCodePopup());
+                break;
+            case "Share":
+                if (Application.platform == RuntimePlatform.WebGLPlayer)
+                {
+                    KongregateAPIBehaviour.Share();
+                }
+                else
+                {
+                    ResourceManager.PopupViewController.ShowPopup(new SharePopup());
+                }
+                break;
+            case "Device Sync":
+                ResourceManager.PopupViewController.ShowPopup(new DeviceSyncPopup());
+                break;
+            case "Achievements":
+                ResourceManager.PopupViewController.ShowPopup(new AchievePopup());
+                break;
+            case "Settings":
+                OpenMenu(Menu.Settings);
+                break;
+            case "About":
+                OpenMenu(Menu.About);
+                break;
         }
     }
 
