@@ -39,7 +39,7 @@ public class MobController : MonoBehaviour
     }
 
     /// <summary>
-    /// Any kind of mob, whatever the biome.
+    /// Any kind of mob, whatever the biome; summoned ones do no harm, as purchased ones don't.
     /// </summary>
     public void ShowAnyMobIgnoreBiome()
     {
@@ -58,7 +58,7 @@ public class MobController : MonoBehaviour
                 ShowMob(new FlybyMob(FlybyMob.FlybyType.Asteroid));
                 break;
             default:
-                ShowMob(new CreepMob());
+                ShowMob(new CreepMob(), true);
                 break;
         }
     }

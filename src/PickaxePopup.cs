@@ -117,7 +117,7 @@ public abstract class PickaxePopup : PopupView
 		if (errorCount >= 5)
 		{
 			errorCount = 0;
-			ResourceManager.PopupViewController.ShowPopup(new FlybyPopup(block, 2.5f), false);
+			ResourceManager.PopupViewController.ShowPopup(new FlybyPopup(block, 2.5f), true);
 		}
 	}
 

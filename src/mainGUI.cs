@@ -558,7 +558,14 @@ public class mainGUI : MonoBehaviour
                 {
                     if (GUI.Button(freeRunicRect, "Free Runic", baseButtonStyle) && interactable)
                     {
-                        IronSourceObjectScript.ShowOfferwall();
+                        if (Application.platform == RuntimePlatform.WebGLPlayer)
+                        {
+                            KongregateAPIBehaviour.ShowOfferwall();
+                        }
+                        else
+                        {
+                            IronSourceObjectScript.ShowOfferwall();
+                        }
                     }
                 }
                 break;
