@@ -12,7 +12,7 @@ public class CloudTests
 	static long InDays(double days) { return Fentetix.Common.ToUnixTime(DateTime.UtcNow.AddDays(days)); }
 
 	/// <summary>Frames until the condition holds (work on the game's worker threads takes real time).</summary>
-	static void Until(Func<bool> done, int tries = 100)
+	static void Until(Func<bool> done, int tries = 500)
 	{
 		for (int i = 0; i < tries && !done(); i++) { System.Threading.Thread.Sleep(20); Game.Run(0.1f); }
 	}

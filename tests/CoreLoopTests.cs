@@ -8,21 +8,12 @@ using Xunit;
 /// <summary>Start, mining by tap and swing, idle earnings, save and load (JOBS.md 1-5).</summary>
 public class CoreLoopTests
 {
-	static string[] Saves() { return Directory.GetFiles(Game.DataDir, "pc*.xml"); }
-
-	/// <summary>Saves are written on a worker thread: waits until the number of save files changes.</summary>
-	static void WaitForSave(int before)
-	{
-		for (int i = 0; i < 100 && Saves().Length == before; i++) Thread.Sleep(20);
-		Thread.Sleep(100);
-	}
-
 	/// <summary>The app goes to the background (it saves) and comes straight back.</summary>
 	static void PauseSave()
 	{
-		int n = Saves().Length;
+		int n = Game.Saves().Length;
 		EngineHost.Pause(true);
-		WaitForSave(n);
+		Game.WaitForSave(n);
 		EngineHost.Pause(false);
 		Game.Run(2);
 	}
@@ -99,11 +90,17 @@ public class CoreLoopTests
 		double pps = GameData.picksPS;
 		Assert.True(pps > 1000);
 
-		// Picks per second every frame, by the real time the frame took.
-		double picks = GameData.currentPicks;
-		Thread.Sleep(300);
-		Game.Run(0.01f);
-		Assert.InRange(GameData.currentPicks - picks, 0.3 * pps, 2 * pps);
+		// Picks per second every frame, by the real time the frame took; a frame of 2 s or more earns
+		// nothing, so one that a loaded machine held up is measured again.
+		double picks = 0;
+		for (int i = 0; i < 5 && picks == 0; i++)
+		{
+			picks = GameData.currentPicks;
+			Thread.Sleep(300);
+			Game.Run(0.01f);
+			picks = GameData.currentPicks - picks;
+		}
+		Assert.InRange(picks, 0.3 * pps, 2 * pps);
 
 		// The passive hit breaks blocks without a tap.
 		double blocks = GameData.totalBlocks;
@@ -111,14 +108,16 @@ public class CoreLoopTests
 		Assert.True(GameData.totalBlocks > blocks);
 
 		// Back after 1000 s: the welcome-back screen holds the picks and blocks until collected.
+		// The game's clock also counts the real seconds the return took, and frames earn by them.
 		picks = GameData.currentPicks;
 		blocks = GameData.totalBlocks;
+		var real = System.Diagnostics.Stopwatch.StartNew();
 		Game.Away(1000);
 		Assert.NotNull(Game.Find("Welcome Back!", "Label"));
-		Assert.NotNull(Game.Find("+" + (1000 * pps).ToString("n0") + " picks", "Label"));
-		Assert.True(GameData.currentPicks - picks < 10 * pps);
+		Assert.Contains(Enumerable.Range(1000, (int)real.Elapsed.TotalSeconds + 1), s => Game.Find("+" + (s * pps).ToString("n0") + " picks", "Label") != null);
+		Assert.True(GameData.currentPicks - picks < (real.Elapsed.TotalSeconds + 1) * pps);
 		Game.Tap("Collect");
-		Assert.InRange(GameData.currentPicks - picks, 1000 * pps, 1010 * pps);
+		Assert.InRange(GameData.currentPicks - picks, 1000 * pps, (1001 + 2 * real.Elapsed.TotalSeconds) * pps);
 		Assert.True(GameData.totalBlocks > blocks);
 		Assert.False(ReturnRewardGUI.RewardGUIActive);
 	}
@@ -129,15 +128,15 @@ public class CoreLoopTests
 		Game.Start();
 		for (int i = 0; i < 3; i++) TapBlock();
 		Game.Run(32);
-		WaitForSave(0);
-		Assert.Single(Saves());
+		Game.WaitForSave(0);
+		Assert.Single(Game.Saves());
 		TapBlock();
 		double shown = PicksShown();
-		int n = Saves().Length;
+		int n = Game.Saves().Length;
 		EngineHost.Quit();
-		WaitForSave(n);
-		Assert.Equal(2, Saves().Length);
-		Assert.All(Saves(), f => Assert.Matches(@"pc\d+\.xml$", f));
+		Game.WaitForSave(n);
+		Assert.Equal(2, Game.Saves().Length);
+		Assert.All(Game.Saves(), f => Assert.Matches(@"pc\d+\.xml$", f));
 
 		Game.Start(Game.DataDir);
 		Assert.Equal(shown, PicksShown());
@@ -156,7 +155,7 @@ public class CoreLoopTests
 		PauseSave();
 		double newer = GameData.currentPicks;
 		string dir = Game.DataDir;
-		string newest = Saves().OrderBy(File.GetLastWriteTimeUtc).Last();
+		string newest = Game.Saves().OrderBy(File.GetLastWriteTimeUtc).Last();
 
 		Game.Start(dir);
 		Assert.Equal(newer, GameData.currentPicks);
@@ -167,7 +166,7 @@ public class CoreLoopTests
 		Assert.Equal(older, GameData.currentPicks);
 
 		// With every save refused the game starts fresh.
-		foreach (string f in Saves()) File.WriteAllText(f, File.ReadAllText(f).Replace("<TotalBlocks>", "<TotalBlocks>7"));
+		foreach (string f in Game.Saves()) File.WriteAllText(f, File.ReadAllText(f).Replace("<TotalBlocks>", "<TotalBlocks>7"));
 		Game.Start(dir);
 		Assert.True(GameData.loadSucceeded);
 		Assert.Equal(0, GameData.currentPicks);
@@ -179,7 +178,7 @@ public class CoreLoopTests
 		Game.Start();
 		TapBlock();
 		PauseSave();
-		string save = File.ReadAllText(Saves().Single());
+		string save = File.ReadAllText(Game.Saves().Single());
 		string Copy(int hoursAgo)
 		{
 			string f = Path.Combine(Game.DataDir, "pc" + (1000 + hoursAgo) + ".xml");
@@ -191,22 +190,22 @@ public class CoreLoopTests
 		// Under 10 saves nothing is trimmed.
 		for (int h = 1; h <= 7; h++) Copy(h);
 		Game.Run(31);
-		WaitForSave(8);
+		Game.WaitForSave(8);
 		Thread.Sleep(200);
-		Assert.Equal(9, Saves().Length);
+		Assert.Equal(9, Game.Saves().Length);
 
 		// From 10 on only the newest 5 stay.
-		foreach (string f in Saves()) File.Delete(f);
+		foreach (string f in Game.Saves()) File.Delete(f);
 		string[] copies = Enumerable.Range(1, 12).Select(Copy).ToArray();
 		Game.Run(31);
-		WaitForSave(12);
-		Thread.Sleep(200);
+		Game.WaitForSave(12);
+		for (int i = 0; i < 1000 && copies.Skip(5).Any(File.Exists); i++) Thread.Sleep(20); // trimmed on another worker thread
 		Assert.All(copies.Skip(5), f => Assert.False(File.Exists(f)));
 		Assert.All(copies.Take(4), f => Assert.True(File.Exists(f)));
-		Assert.InRange(Saves().Length, 5, 6);
+		Assert.InRange(Game.Saves().Length, 5, 6);
 
 		Game.Tap("ResetGame");
-		Assert.Empty(Saves());
+		Assert.Empty(Game.Saves());
 		Assert.Equal(0, GameData.currentPicks);
 	}
 
@@ -218,13 +217,14 @@ public class CoreLoopTests
 		GameData.updatePPS();
 		double pps = GameData.picksPS;
 
+		// Frames earn by the real seconds they take, and the game's clock counts those too.
 		double picks = GameData.currentPicks;
-		Game.Away(30);
-		Assert.True(GameData.currentPicks - picks < 1, "no idle pay for 60 s or less");
+		double real = Game.Away(30);
+		Assert.True(GameData.currentPicks - picks < (real + 1) * pps, "no idle pay for 60 s or less");
 
 		picks = GameData.currentPicks;
-		Game.Away(120);
-		Assert.InRange(GameData.currentPicks - picks, 120 * pps, 123 * pps);
+		real = Game.Away(120);
+		Assert.InRange(GameData.currentPicks - picks, 120 * pps, (121 + 2 * real) * pps);
 		Assert.False(ReturnRewardGUI.RewardGUIActive);
 
 		// Without an unbiased clock the time away counts for one hour at most.
@@ -234,12 +234,13 @@ public class CoreLoopTests
 
 		// A start 200 s after the last save pays those seconds.
 		UnbiasedTime.Offset = TimeSpan.FromSeconds(-200);
-		int n = Saves().Length;
+		int n = Game.Saves().Length;
+		var restart = System.Diagnostics.Stopwatch.StartNew();
 		EngineHost.Quit();
-		WaitForSave(n);
+		Game.WaitForSave(n);
 		picks = GameData.currentPicks;
 		Game.Start(Game.DataDir);
-		Assert.InRange(GameData.currentPicks - picks, 199 * pps, 203 * pps);
+		Assert.InRange(GameData.currentPicks - picks, 199 * pps, (201 + 2 * restart.Elapsed.TotalSeconds) * pps);
 	}
 
 	[Fact]

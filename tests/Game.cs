@@ -46,21 +46,38 @@ static class Game
 		for (int i = 0; i < GameData.tutorialStates.Length; i++) GameData.tutorialStates[i] = true;   // resetData leaves these
 		GameData.AchievementPopUpReply = false; Achievements.AState = Achievements.AchievementState.NotLoaded;
 		Run(3);
-		for (int i = 0; i < 100 && !GameData.loadSucceeded; i++) { Thread.Sleep(20); Run(0.1f); }
+		for (int i = 0; i < 500 && !GameData.loadSucceeded; i++) { Thread.Sleep(20); Run(0.1f); }
 	}
 
 	public static void Run(float seconds) { EngineHost.Run(seconds); }
 
-	/// <summary>The app goes to the background for that many seconds (the game's clock jumps ahead), comes back, then 2 s of frames.</summary>
-	public static void Away(double seconds)
+	/// <summary>The app goes to the background for that many seconds (the game's clock jumps ahead), comes back, then 2 s of frames;
+	/// returns the real seconds that took, which the game's clock counts as time away too.</summary>
+	public static double Away(double seconds)
 	{
+		var real = System.Diagnostics.Stopwatch.StartNew();
 		EngineHost.Pause(true);
 		UnbiasedTime.Offset += TimeSpan.FromSeconds(seconds);
 		EngineHost.Pause(false);
 		Run(2);
+		return real.Elapsed.TotalSeconds;
 	}
 
 	public static string Screen() { return EngineHost.Screen(); }
+
+	public static string[] Saves() { return Directory.GetFiles(DataDir, "pc*.xml"); }
+
+	/// <summary>Saves are written on a worker thread: waits until the number of save files changes and every save is whole.</summary>
+	public static void WaitForSave(int before)
+	{
+		for (int i = 0; i < 1000 && (Saves().Length == before || !Saves().All(Whole)); i++) Thread.Sleep(20);
+	}
+
+	static bool Whole(string save)
+	{
+		try { System.Xml.Linq.XDocument.Load(save); return true; }
+		catch (Exception) { return false; }
+	}
 
 	/// <summary>The topmost entry of that kind whose text contains the given text, or null.</summary>
 	public static ScreenRecord.Entry Find(string text, string kind = "Button")

@@ -291,7 +291,8 @@ public class GearTests
 		Assert.Equal(10, RunicDust.GetRunic());
 		Game.Run(2);
 		Assert.Equal(PickaxePowerController.PowerState.Ready, PickaxePowerController.CurrentPowerState);
+		int runic = RunicDust.GetRunic(); // a runic block may have broken meanwhile
 		Assert.False(GameData.attemptStorePowerupPurchase(Struts.StorePowerups.CooldownRefresh, new Inventory.ItemCost(BlockIndex.Runic, 5)));
-		Assert.Equal(10, RunicDust.GetRunic());
+		Assert.Equal(runic, RunicDust.GetRunic());
 	}
 }

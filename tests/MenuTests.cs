@@ -201,8 +201,9 @@ public class MenuTests
 		Game.Tap("Orientation: Landscape");
 		Assert.False(GUIextensions.IsLandscape);
 
+		int saves = Game.Saves().Length;
 		EngineHost.Quit();
-		System.Threading.Thread.Sleep(300);   // the save is written on a worker thread
+		Game.WaitForSave(saves);
 		DefaultSettings();   // as a new process, which then loads the save
 		Game.Start(Game.DataDir);
 		Assert.False(GameData.audioEnabled);

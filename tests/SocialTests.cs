@@ -211,19 +211,19 @@ public class SocialTests
 			StartPlayer();
 			int dirt = Blocks(BlockIndex.Dirt);
 			Redeem("dirt500");
-			RunUntil(() => Shown("Success!"), 20);
+			RunUntil(() => Shown("Success!"), 100);
 			Assert.Equal(dirt + 500, Blocks(BlockIndex.Dirt));
 
 			Game.Run(2);
 			Redeem("NOTACODE");
-			RunUntil(() => Shown("Code could not be found"), 20);
+			RunUntil(() => Shown("Code could not be found"), 100);
 			Okay();
 			Assert.Equal(dirt + 500, Blocks(BlockIndex.Dirt));
 
 			service.Stop();
 			Application.internetReachability = NetworkReachability.NotReachable;
 			Redeem("dirt500");
-			RunUntil(() => Shown("No Network Detected"), 20);
+			RunUntil(() => Shown("No Network Detected"), 100);
 			Okay();
 
 			// The local command codes act at once, with no service.

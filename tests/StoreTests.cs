@@ -243,7 +243,9 @@ public class StoreTests
 		Ability potion = PlayerController.Potion;
 		potion.UnlockAbility();
 		Assert.True(potion.ActivateAbility());
-		Game.Run(10.2f);
+		// Its seconds tick on the game's shared 1 s timer: from its first tick on, whole seconds count exactly.
+		for (int f = 0; f < 31 && potion.Duration == 30; f++) Game.Run(1 / 30f);
+		Game.Run(9.2f);
 		Assert.Equal(20, potion.Duration);
 		Assert.False(potion.ActivateAbility());
 		Game.Run(20);
@@ -251,8 +253,8 @@ public class StoreTests
 		Assert.InRange(potion.CoolDown, 178, 180);
 		Assert.False(potion.ActivateAbility());
 		Assert.True(PlayerController.AnyAbilityOnCooldown());
-		Game.Away(100); // time away counts
-		Assert.InRange(potion.CoolDown, 75, 80);
+		double real = Game.Away(100); // time away counts, with the real seconds it took and two ticks after it
+		Assert.InRange(potion.CoolDown, 78 - (int)real, 78);
 
 		PlayerController.RefreshAllCooldowns();
 		Game.Run(1.1f);
