@@ -170,7 +170,7 @@ public class CloudTests
 		Game.Run(1);
 		Assert.Contains(Application.Calls, c => c.Contains("var kongregateObject = 'KongregateAPI'") && c.Contains("initAPI(kongregateObject, 'OnKongregateAPILoaded')"));
 		portal.SendMessage("OnKongregateAPILoaded", "4242|miner|token"); // the page's answers come back as messages
-		Game.Run(1);
+		Until(() => Application.Calls.Exists(c => c.StartsWith("ExternalEval kongregate.stats.submit('total_pps'"))); // sent once the load it starts is done
 		Assert.Contains("ExternalEval kongregate.stats.submit('initialized', 1)", Application.Calls);
 		Assert.Contains(Application.Calls, c => c.StartsWith("ExternalEval kongregate.stats.submit('total_pps'"));
 
