@@ -96,7 +96,7 @@ public class CoreLoopTests
 		for (int i = 0; i < 5 && picks == 0; i++)
 		{
 			picks = GameData.currentPicks;
-			Thread.Sleep(300);
+			Thread.Sleep(320); // a little over the 0.3 s checked below, so rounding can't take it under
 			Game.Run(0.01f);
 			picks = GameData.currentPicks - picks;
 		}
