@@ -29,6 +29,11 @@ public class IAPController : MonoBehaviour {
             PurchaseEvent += PurchaseMobile;
     }
 
+    void OnDestroy() {
+        PurchaseEvent -= PurchaseKongregate;
+        PurchaseEvent -= PurchaseMobile;
+    }
+
     public static void Purchase(Struts.IAP iapToPurchase)
     {
         // With no subscriber the request is dropped without showing UI or logging.

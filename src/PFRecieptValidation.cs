@@ -99,6 +99,10 @@ public static class PFRecieptValidation
         {
             CompletePurchaseWithPopup(iapData.iapType, PurchaseCompletedScenarios.Verified);
         }
+        else
+        {
+            FailureCallback(iapData, "ConfirmPurchaseNoItems");
+        }
     }
     
     static void iOSVerifySetup(IAPdata iap) {
@@ -355,7 +359,7 @@ public static class PFRecieptValidation
         PlayFabClientAPI.ConfirmPurchase(confirmRequest, (ConfirmPurchaseResult confirmResult) => {
             OnPlayFabConfirmResult(confirmResult, iap);
         }, (err) => {
-            FacebookVerifyError(err, iap, false);
+            FacebookVerifyError(err, iap, retryCall);
         });
     }
 
@@ -398,18 +402,20 @@ public static class PFRecieptValidation
     }
 
     static void CompletePurchase(Product IAPprod, Struts.IAP iapType, PurchaseCompletedScenarios scenario) {
-        CompletePurchaseWithPopup(iapType, scenario);
-        UnityIAPs.ConfirmPurchase(IAPprod);
+        // Only a granted purchase is confirmed; one left pending is delivered again on a later launch.
+        if (CompletePurchaseWithPopup(iapType, scenario)) {
+            UnityIAPs.ConfirmPurchase(IAPprod);
+        }
         
         AppEventsLogger.LogPurchase(iapType, scenario);
     }
 
-    static void CompletePurchaseWithPopup(Struts.IAP iapType, PurchaseCompletedScenarios scenario) {
+    static bool CompletePurchaseWithPopup(Struts.IAP iapType, PurchaseCompletedScenarios scenario) {
         if (scenario != PurchaseCompletedScenarios.Verified && Application.internetReachability == NetworkReachability.NotReachable)
         {
             ResourceManager.PopupViewController.SignalPurchasePopup(PurchasePopup.PurchasePopupStates.FailedNetwork);
             AppEventsLogger.LogPurchaseFailure("NetworkOffline", iapType);
-            return;
+            return false;
         }
 
         ResourceManager.PopupViewController.SignalPurchasePopup(PurchasePopup.PurchasePopupStates.Success);
@@ -422,5 +428,6 @@ public static class PFRecieptValidation
         }
 
         GameData.IAP_Purchase(iapType);
+        return true;
     }
 }
