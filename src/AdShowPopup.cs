@@ -85,13 +85,13 @@ public class AdShowPopup : PopupView
 		popUpComplete = true;
 	}
 	/// <summary>
-	/// If nothing completed the popup within the delay, report NoNetwork when the device has no
+	/// If no result was signalled within the delay, report NoNetwork when the device has no
 	/// reachability, otherwise Failed; both close after a further 2.5 s.
 	/// </summary>
 	IEnumerator showTimeoutAfter(float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		if (!popUpComplete)
+		if (!popUpComplete && currentWindowState == AdShowStates.Waiting)
 		{
 			if ( Application.internetReachability == NetworkReachability.NotReachable )
 			{

@@ -164,12 +164,15 @@ public class ChestStoreView
 
     float saleWidth = bigChestBuyRect.width * 0.25f;
     // The sale badge hangs 25% of its width past the top-right corner of the big chest. Its alpha
-    // starts at 0, so nothing shows until updateData fades it in.
+    // starts at 0, so nothing shows until updateData fades it in. This layout is the target of
+    // every sale animation.
     saleRect = new LTRect(bigChestBuyRect.xMax - (saleWidth * 0.75f),
                           bigChestBuyRect.y - (saleWidth * 0.25f),
                           saleWidth,
                           saleWidth,
                           0f);
+    finalXY = new Vector2(saleRect.x, saleRect.y);
+    finalScale = new Vector2(saleRect.width, saleRect.height);
 
 
     float infoSize = bigChestBuyRect.width * 0.2f;
@@ -197,8 +200,8 @@ public class ChestStoreView
     bChestTitle = "Large Chest";
 
     bChestCost = GameData.CHEST_COST.ToString();
-    // This is only a starting value. updateData rebuilds it whenever the cost changes, but the
-    // font size computed from it below is never recalculated.
+    // This is only a starting value. updateData rebuilds it and its font size whenever the cost
+    // changes.
     sChestCost = GameData.currentSMChestCostText + "\npicks";
     #endregion
 
@@ -252,6 +255,10 @@ public class ChestStoreView
   public void updateData()
   {
     sChestCost = GameData.currentSMChestCostText + "\npicks";
+    smChestText.fontSize = GUIUtil.FontSizeCalc(smChestText, sChestCost, new Vector2(smallChestCostRect.width * 0.75f, smallChestCostRect.height * 0.6f));
+    smChestTextShadow.fontSize = smChestText.fontSize;
+    runicCostText.fontSize = smChestText.fontSize;
+    runicTextShadow.fontSize = smChestText.fontSize;
     // The day is compared by DayOfYear only, so a matching day number in a different year does not
     // raise the flag. The flag is only ever set here, never cleared.
     if (UnbiasedTime.Instance.UtcNow().DayOfYear != GameData.lastAdDayOfTheYear)
@@ -271,12 +278,8 @@ public class ChestStoreView
         }
         saleAnimationIDs.Clear();
       }
-      // On a repeat call saleRect is still the shrunken copy from the last run, because its tweens
-      // were cancelled mid-loop. The target is therefore read from that copy, not from the
-      // constructor's layout.
-      finalXY = new Vector2(saleRect.x, saleRect.y);
-      finalScale = new Vector2(saleRect.width, saleRect.height);
-
+      // The target is the constructor's layout, not the last run's saleRect, which a repeat call
+      // finds shrunken mid-tween.
       float startScaleMultiplier = 0.78f;
 
       // The badge starts at 78% size and is centred on the target. Example: a 100 px badge starts
@@ -381,14 +384,15 @@ public class ChestStoreView
       }
     }
 
-    // Unlike the chest buttons, the ad button does not check IsGUIinteractable.
+    // Drawn whether or not the GUI is interactable; like the chest buttons, it only takes a tap
+    // when it is.
     if (showAdsButton)
     {
       GUI.DrawTexture(videoAdRect, dailyRewardAvailable ? AdButtonImgReward : AdButtonImg);
       GUI.Label(videoAdRect_shadow, videoAdText, buttonTextBlack);
       GUI.Label(videoAdRect, videoAdText, buttonText);
 
-      if (GUI.Button(videoAdRect, GUIContent.none, GUIStyle.none))
+      if (mainGUI.IsGUIinteractable(GUI.depth) && GUI.Button(videoAdRect, GUIContent.none, GUIStyle.none))
       {
         showAd();
       }

@@ -291,11 +291,11 @@ public class GearStoreScrollView : GUITouchScrollView {
 				costStyle.normal.textColor = Color.white;
 			}
 
-			// The font tier is picked again only when the label length changes: more than 8
-			// characters uses small, exactly 8 uses medium, and 7 or fewer uses big.
+			// The font tier is picked again only when the label length changes: more than 9
+			// characters uses small, 8 or 9 uses medium, and 7 or fewer uses big.
 			if( costLabel.Length != costDigits ) {
 				costDigits = costLabel.Length;
-				if( costDigits > 8 ) {
+				if( costDigits > 9 ) {
 					costStyle.fontSize = costFontSmall;
 					costStyle_s.fontSize = costFontSmall;
 				}

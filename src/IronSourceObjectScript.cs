@@ -101,8 +101,8 @@ public class IronSourceObjectScript : MonoBehaviour
     #region Availability Callbacks Subscription
 
     /// <summary>
-    /// Subscriptions are added here and never removed, so re-enabling this component subscribes the
-    /// handlers again.
+    /// Subscriptions are added here and removed in OnDisable, so a disabled or destroyed component
+    /// gets no callbacks.
     /// </summary>
     void OnEnable()
     {
@@ -129,6 +129,30 @@ public class IronSourceObjectScript : MonoBehaviour
         SupersonicEvents.onOfferwallClosedEvent += OfferwallClosedEvent;
         SupersonicEvents.onOfferwallShowFailEvent += OfferwallShowFailEvent;
         SupersonicEvents.onGetOfferwallCreditsFailEvent += GetOfferwallCreditsFailEvent;
+    }
+
+    void OnDisable()
+    {
+
+        //Rewarded Video
+        SupersonicEvents.onRewardedVideoInitSuccessEvent -= RewardedVideoInitSuccessEvent;
+        SupersonicEvents.onRewardedVideoInitFailEvent -= RewardedVideoInitFailEvent;
+        SupersonicEvents.onRewardedVideoAdOpenedEvent -= RewardedVideoAdOpenedEvent;
+        SupersonicEvents.onRewardedVideoAdRewardedEvent -= RewardedVideoAdRewardedEvent;
+        SupersonicEvents.onRewardedVideoAdClosedEvent -= RewardedVideoAdClosedEvent;
+        SupersonicEvents.onVideoAvailabilityChangedEvent -= VideoAvailabilityChangedEvent;
+
+        SupersonicEvents.onVideoStartEvent -= VideoStartEvent;
+        SupersonicEvents.onVideoEndEvent -= VideoEndEvent;
+
+        //Offerwall
+        SupersonicEvents.onOfferwallInitSuccessEvent -= OfferwallInitSuccessEvent;
+        SupersonicEvents.onOfferwallInitFailEvent -= OfferwallInitFailEvent;
+        SupersonicEvents.onOfferwallOpenedEvent -= OfferwallOpenedEvent;
+        SupersonicEvents.onOfferwallAdCreditedEvent -= OfferwallAdCreditedEvent;
+        SupersonicEvents.onOfferwallClosedEvent -= OfferwallClosedEvent;
+        SupersonicEvents.onOfferwallShowFailEvent -= OfferwallShowFailEvent;
+        SupersonicEvents.onGetOfferwallCreditsFailEvent -= GetOfferwallCreditsFailEvent;
     }
 
     #endregion
@@ -212,7 +236,7 @@ public class IronSourceObjectScript : MonoBehaviour
         if (credits > 0)
         {
             // Some of the callbacks are duplicated, so need to check that we haven't already received this credit
-            if (GameData.totalRunicEarnedFromOfferwall == credits && GameData.totalRunicEarnedFromOfferwall == totalCredits)
+            if (totalCredits > 0 && GameData.totalRunicEarnedFromOfferwall == totalCredits)
                 return;
 
             // Only do the icon pulse if GBFTUE has been shown, otherwise it might interfere with 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -39,12 +41,25 @@ public class CloudTests
 		double picks = GameData.currentPicks;
 		Game.Tap("Chests");
 		Assert.True(ChestStoreView.dailyRewardAvailable); // the day's first ad
+		var info = ScreenRecord.Entries.First(e => e.Texture == "Textures/GUI/info").Rect;
+		Game.TapAt(info.center.x, info.center.y);
+		var ad = Game.Find("FREE PICKS", "Label").Rect;
+		Game.TapAt(ad.center.x, ad.center.y); // under the open popup: no ad
+		Assert.Equal(0, GameData.totalAdViews);
+		Game.Tap("Okay");
 		Game.Tap("FREE PICKS");
 		double paid = GameData.currentPicks - picks;
 		Assert.InRange(paid, 1400, 2400); // a new player's minimum, not doubled for the day's first ad
 		Assert.Contains(GUIUtil.SuffixifyDouble(paid) + " picks", Game.Find("You earned", "Label").Text);
 		Assert.Equal(1, GameData.totalAdViews);
 		Assert.Equal(UnbiasedTime.Instance.UtcNow().DayOfYear, GameData.lastAdDayOfTheYear);
+		Game.Tap("Okay");
+		// The scene's ad object is made anew (as a reload does): an ad still pays once.
+		UnityEngine.Object.Destroy(GameObject.Find("IronSourceObjectScript"));
+		new GameObject("IronSourceObjectScript").AddComponent<IronSourceObjectScript>();
+		Game.Run(1);
+		Game.Tap("FREE PICKS");
+		Assert.Equal(2, GameData.totalAdViews);
 		Game.Tap("Okay");
 
 		Game.Tap("Menu");
@@ -58,6 +73,12 @@ public class CloudTests
 		SupersonicStandIn.CreditOfferwall(25);
 		Game.Run(1);
 		Assert.Equal(runic + 25, RunicDust.GetRunic());
+		SupersonicStandIn.CreditOfferwall(10);
+		Game.Run(1);
+		Assert.Equal(runic + 35, RunicDust.GetRunic());
+		// the SDK sends that credit again
+		SupersonicEvents.onOfferwallAdCreditedEvent(new Dictionary<string, object> { { "credits", "10" }, { "totalCredits", GameData.totalRunicEarnedFromOfferwall.ToString() } });
+		Assert.Equal(runic + 35, RunicDust.GetRunic());
 	}
 
 	[Fact]

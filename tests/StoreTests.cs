@@ -69,6 +69,18 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void SaleBadgeKeepsItsSizeWhenTheChestStoreIsRefreshed()
+	{
+		Game.Start();
+		GameData.runicSaleEnabled = true;
+		Game.Tap("Chests");
+		float size = ScreenRecord.Entries.First(e => e.Texture == "Textures/GUI/largechest_button").Rect.width * 0.25f;
+		for (int i = 0; i < 5; i++) { ResourceManager.mainGUI.UpdateChestStoreView(); Game.Run(0.1f); }
+		Game.Run(2);
+		Assert.InRange(ScreenRecord.Entries.First(e => e.Texture == "Textures/GUI/sale").Rect.width, size * 0.78f - 1, size + 1);
+	}
+
+	[Fact]
 	public void RunicStoreUnpaidPurchaseOffersRetryAndAPaidRetryGrantsRunic()
 	{
 		PlayFab.PlayFabStandIn.Reset();
