@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
 using System.Security.Cryptography;
+using System.Globalization;
 
 [XmlRootAttribute("Prefs")]
 public class EncryptPrefs{
@@ -459,20 +460,20 @@ public class EncryptPrefs{
 	{
 		// These arrays have no null guard. A record where any of them is null throws here, and the
 		// loaders then return null.
-		string b_activeBlockList = string.Join(",",new List<int>(activeBlockInventory).ConvertAll(i => i.ToString()).ToArray());
+		string b_activeBlockList = string.Join(",",new List<int>(activeBlockInventory).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
 		string b_achieveBlockList = string.Join(",",new List<bool>(achievementsEarned).ConvertAll(i => i.ToString()).ToArray());
-		string b_totalBlockList = string.Join(",",new List<int>(totalBlockInventory).ConvertAll(i => i.ToString()).ToArray());
+		string b_totalBlockList = string.Join(",",new List<int>(totalBlockInventory).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
 		string b_GachieveBlockList = string.Join(",",new List<bool>(GachievementsEarned).ConvertAll(i => i.ToString()).ToArray());
 
 		string b_biomesUnlBlockList = string.Join(",",new List<bool>(biomesUnlocked).ConvertAll(i => i.ToString()).ToArray());
-		string b_biomeItemBlockList = string.Join(",",new List<int>(biomeItems).ConvertAll(i => i.ToString()).ToArray());
+		string b_biomeItemBlockList = string.Join(",",new List<int>(biomeItems).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
 		string b_PickAxeBlockList = string.Join(",",new List<bool>(pickAxesUnlocked).ConvertAll(i => i.ToString()).ToArray());
 
-		string b_PickaxeLevelList = string.Join(",",new List<int>(pickaxeLevels).ConvertAll(i => i.ToString()).ToArray());
+		string b_PickaxeLevelList = string.Join(",",new List<int>(pickaxeLevels).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
 		
-		string b_PPSEquipmentLevelsList = string.Join(",",new List<int>(ppsEquipmentLevels).ConvertAll(i => i.ToString()).ToArray());
-		string b_PPSCompanionLevelsList = string.Join(",",new List<int>(ppsCompanionLevels).ConvertAll(i => i.ToString()).ToArray());
-		string b_SeasonalItemLevelsList = string.Join(",",new List<int>(seasonalItemLevels).ConvertAll(i => i.ToString()).ToArray());
+		string b_PPSEquipmentLevelsList = string.Join(",",new List<int>(ppsEquipmentLevels).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
+		string b_PPSCompanionLevelsList = string.Join(",",new List<int>(ppsCompanionLevels).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
+		string b_SeasonalItemLevelsList = string.Join(",",new List<int>(seasonalItemLevels).ConvertAll(i => i.ToString(CultureInfo.InvariantCulture)).ToArray());
 		string b_ChestTreasureList = string.Join(",",new List<bool>(chestTreasures).ConvertAll(i => i.ToString()).ToArray());
 		string b_SeasonalTreasureList = string.Join(",",new List<bool>(seasonalTreasures).ConvertAll(i => i.ToString()).ToArray());
 		
@@ -483,53 +484,53 @@ public class EncryptPrefs{
 		// These three arrays may be null in records loaded from older saves. A null array adds an
 		// empty string to the hash instead of throwing.
 		if (ppsUnlocksLevels != null) {
-            b_PPSUnlocksList = string.Join (",", new List<int> (ppsUnlocksLevels).ConvertAll (i => i.ToString ()).ToArray ());
+            b_PPSUnlocksList = string.Join (",", new List<int> (ppsUnlocksLevels).ConvertAll (i => i.ToString (CultureInfo.InvariantCulture)).ToArray ());
         } 
 		if (upgradeItemsUnlocked != null) {
             b_PPSUpgradeItemsUnlockedList = string.Join (",", new List<bool> (upgradeItemsUnlocked).ConvertAll (i => i.ToString ()).ToArray ());
         }
 		if (ppsItemLevels != null) {
-            b_PPSItemLevels = string.Join (",", new List<int> (ppsItemLevels).ConvertAll (i => i.ToString ()).ToArray ());
+            b_PPSItemLevels = string.Join (",", new List<int> (ppsItemLevels).ConvertAll (i => i.ToString (CultureInfo.InvariantCulture)).ToArray ());
         }
 		// The order and the offsets here (-122, +42) are part of the hash. Changing either, or
 		// moving a field, makes every existing save fail checkHash. Example: totalPicks 1000
 		// contributes "878".
-		beforeHash = (totalPicks - 122).ToString() + 
-            currentPicks.ToString() + 
+		beforeHash = (totalPicks - 122).ToString(CultureInfo.InvariantCulture) + 
+            currentPicks.ToString(CultureInfo.InvariantCulture) + 
             salt + pepper + pepper + salt +
-            truePicks.ToString () + 
+            truePicks.ToString (CultureInfo.InvariantCulture) + 
             activePickaxe.ToString () + 
             b_PPSItemLevels +
             firstLaunch + 
-            (picksPS + 42).ToString() + 
+            (picksPS + 42).ToString(CultureInfo.InvariantCulture) + 
             lastSaveTime + 
-            totalBlocks.ToString() + 
-            lastAdDayOfTheYear.ToString() + 
+            totalBlocks.ToString(CultureInfo.InvariantCulture) + 
+            lastAdDayOfTheYear.ToString(CultureInfo.InvariantCulture) + 
             b_activeBlockList + 
             b_achieveBlockList + 
-            lastShareDayOfTheYear.ToString() + 
+            lastShareDayOfTheYear.ToString(CultureInfo.InvariantCulture) + 
             b_totalBlockList + 
             b_GachieveBlockList + 
             b_biomesUnlBlockList +
-            randPPSitem.ToString() +
+            randPPSitem.ToString(CultureInfo.InvariantCulture) +
             platformID.ToString() + 
             b_PickAxeBlockList +
             b_PPSUpgradeItemsUnlockedList +
             b_PPSUnlocksList +
-            randBlockPPSitemIndex.ToString() + 
-            randPPSitemCost.ToString() + 
-            totalBlocksBroken.ToString() + 
-            chestsOpened.ToString() +
-            glassPicksBroken.ToString() + 
-            onFireCount.ToString() + 
-            creepersExploded.ToString() +
+            randBlockPPSitemIndex.ToString(CultureInfo.InvariantCulture) + 
+            randPPSitemCost.ToString(CultureInfo.InvariantCulture) + 
+            totalBlocksBroken.ToString(CultureInfo.InvariantCulture) + 
+            chestsOpened.ToString(CultureInfo.InvariantCulture) +
+            glassPicksBroken.ToString(CultureInfo.InvariantCulture) + 
+            onFireCount.ToString(CultureInfo.InvariantCulture) + 
+            creepersExploded.ToString(CultureInfo.InvariantCulture) +
             currentSMChestCostText +
-            currentSMChestCost.ToString() + 
+            currentSMChestCost.ToString(CultureInfo.InvariantCulture) + 
             IsChestPending.ToString() + 
             blockDoublerEnabled.ToString () +
-            FuelMultiplier.ToString()+
-            LighterMultiplier.ToString()+
-            onFireCoolDown.ToString();
+            FuelMultiplier.ToString(CultureInfo.InvariantCulture)+
+            LighterMultiplier.ToString(CultureInfo.InvariantCulture)+
+            onFireCoolDown.ToString(CultureInfo.InvariantCulture);
 
 		// The version switch decides which fields enter the hash. Each case adds its own fields,
 		// then falls through to the next older case, so a newer save hashes every field an older
@@ -539,24 +540,24 @@ public class EncryptPrefs{
 			case "2.20":
 			goto case "2.19";
 			case "2.19":
-			beforeHash += ocelotsPetted.ToString();
+			beforeHash += ocelotsPetted.ToString(CultureInfo.InvariantCulture);
 			goto case "2.18";
 			case "2.18":
 			// customID and totalRunicEarnedFromOfferwall are joined as text. The three reward
 			// counters are added as numbers before conversion, so only their sum is covered: 3+5+7
 			// and 5+5+5 both give "15".
-			beforeHash += (customID + totalRunicEarnedFromOfferwall) + (daysRewardedStreak + lastDailyDayRewarded + maxRewardStreak).ToString();
+			beforeHash += (customID + totalRunicEarnedFromOfferwall.ToString(CultureInfo.InvariantCulture)) + (daysRewardedStreak + lastDailyDayRewarded + maxRewardStreak).ToString(CultureInfo.InvariantCulture);
 			goto case "2.15";
 			case "2.15":
 
-			beforeHash += chestMemPickaxeLg.ToString () + HopperLevel.ToString ();
+			beforeHash += chestMemPickaxeLg.ToString (CultureInfo.InvariantCulture) + HopperLevel.ToString (CultureInfo.InvariantCulture);
 			goto case "2.14";
 			case "2.14":
 			// The usage counters are summed before hashing, so moving counts between them keeps
 			// the hash the same.
-			beforeHash += totalRunicFound.ToString () + runicFoundInThreshold.ToString () + validIAPsPurchased.ToString () +
-			runicThreshold.ToString () + chestMemPickaxe.ToString () + chestMemUpgrade.ToString () + totalAdViews.ToString () +
-			(potionUsageCounter + spellUsageCounter + tntUsageCounter).ToString () + touchPicks.ToString () + critStrikes.ToString ();
+			beforeHash += totalRunicFound.ToString (CultureInfo.InvariantCulture) + runicFoundInThreshold.ToString (CultureInfo.InvariantCulture) + validIAPsPurchased.ToString (CultureInfo.InvariantCulture) +
+			runicThreshold.ToString (CultureInfo.InvariantCulture) + chestMemPickaxe.ToString (CultureInfo.InvariantCulture) + chestMemUpgrade.ToString (CultureInfo.InvariantCulture) + totalAdViews.ToString (CultureInfo.InvariantCulture) +
+			(potionUsageCounter + spellUsageCounter + tntUsageCounter).ToString (CultureInfo.InvariantCulture) + touchPicks.ToString (CultureInfo.InvariantCulture) + critStrikes.ToString (CultureInfo.InvariantCulture);
 
 			goto case "2.00";
 			
@@ -565,17 +566,17 @@ public class EncryptPrefs{
 			// The kill counters and cooldowns are hashed as sums too, so only their totals are
 			// protected.
 			beforeHash += runicSaleOffered.ToString () + runicSaleEnabled.ToString () + 
-			critHitPotionCounter.ToString () + drillUsageCounter.ToString () + (tumbleweedKilled + starfishKilled + guardianKilled + asteroidKilled).ToString () +
-			pendingPicks.ToString () + b_PickaxeLevelList + b_PPSEquipmentLevelsList +
+			critHitPotionCounter.ToString (CultureInfo.InvariantCulture) + drillUsageCounter.ToString (CultureInfo.InvariantCulture) + (tumbleweedKilled + starfishKilled + guardianKilled + asteroidKilled).ToString (CultureInfo.InvariantCulture) +
+			pendingPicks.ToString (CultureInfo.InvariantCulture) + b_PickaxeLevelList + b_PPSEquipmentLevelsList +
 			b_PPSCompanionLevelsList +
 			b_SeasonalItemLevelsList +
 			b_ChestTreasureList +
 			b_SeasonalTreasureList +
-			prestigeLevel.ToString () + BlockDoublerLevel.ToString () +
-			tntLevel.ToString () + potionLevel.ToString () + enchantLevel.ToString () + drillLevel.ToString () +
-			(tntCoolDown + potionCoolDown + enchantCoolDown + drillCoolDown).ToString () +
-			b_biomeItemBlockList + totalRunicEarned.ToString () +
-			runicDust.ToString () + runicHash + AppVersion;
+			prestigeLevel.ToString (CultureInfo.InvariantCulture) + BlockDoublerLevel.ToString (CultureInfo.InvariantCulture) +
+			tntLevel.ToString (CultureInfo.InvariantCulture) + potionLevel.ToString (CultureInfo.InvariantCulture) + enchantLevel.ToString (CultureInfo.InvariantCulture) + drillLevel.ToString (CultureInfo.InvariantCulture) +
+			(tntCoolDown + potionCoolDown + enchantCoolDown + drillCoolDown).ToString (CultureInfo.InvariantCulture) +
+			b_biomeItemBlockList + totalRunicEarned.ToString (CultureInfo.InvariantCulture) +
+			runicDust.ToString (CultureInfo.InvariantCulture) + runicHash + AppVersion;
 
 			goto case "1.18";
 			
@@ -622,7 +623,7 @@ public class EncryptPrefs{
 			case "1.06":
 			// SaveVersion itself is hashed, so editing the version string in a file also breaks
 			// the hash.
-			beforeHash +=  SaveVersion + iAPsPurchased.ToString() + timeTravelCount.ToString();
+			beforeHash +=  SaveVersion + iAPsPurchased.ToString(CultureInfo.InvariantCulture) + timeTravelCount.ToString(CultureInfo.InvariantCulture);
 			break;
 			// An unknown SaveVersion resets fields but still hashes only the base string. A stored
 			// finalHash built the same way will match, since the reset happens in both the writer

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -141,6 +142,23 @@ public class CoreLoopTests
 		Game.Start(Game.DataDir);
 		Assert.Equal(shown, PicksShown());
 		Assert.Equal(4, GameData.touchPicks);
+
+		// Saved with picks in fractions, then loaded where numbers and dates are written otherwise.
+		AllGear();
+		PauseSave();
+		double pps = GameData.picksPS;
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Game.Start(Game.DataDir);
+			Assert.Equal(pps, GameData.picksPS);
+		}
+		finally
+		{
+			CultureInfo.DefaultThreadCurrentCulture = null;
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
