@@ -48,12 +48,14 @@ public static class MobileSaveSystem
             var SaveLocation = Path.Combine(path, "pc" + filename + ".xml");
 
             var serializer = new XmlSerializer(typeof(EncryptPrefs));
-            var stream = new FileStream(SaveLocation, FileMode.Create);
-            serializer.Serialize(stream, encyptPrefs);
-            stream.Close();
+            using (var stream = new FileStream(SaveLocation, FileMode.Create))
+            {
+                serializer.Serialize(stream, encyptPrefs);
+            }
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            AppEventsLogger.LogError("EPref-Save: " + e.Message);
         }
     }
 
@@ -170,9 +172,10 @@ public static class MobileSaveSystem
 
                 if (File.Exists(saveFile))
                 {
-                    FileStream fs = new FileStream(saveFile, FileMode.Open);
-                    encPrefs = serializer.Deserialize(fs) as EncryptPrefs;
-                    fs.Close();
+                    using (FileStream fs = new FileStream(saveFile, FileMode.Open))
+                    {
+                        encPrefs = serializer.Deserialize(fs) as EncryptPrefs;
+                    }
 
                     if (!EncryptPrefs.checkHash(encPrefs))
                     {
@@ -273,6 +276,7 @@ public static class MobileSaveSystem
                     if (!blackList.Contains(fi.FullName))
                     {
                         latestSaveFromNow = fi.FullName;
+                        break;
                     }
                 }
 
@@ -285,13 +289,15 @@ public static class MobileSaveSystem
                         EncryptPrefs fromNowEncPrefs = null;
                         EncryptPrefs closestEncPrefs = null;
 
-                        FileStream fsNow = new FileStream(latestSaveFromNow, FileMode.Open);
-                        fromNowEncPrefs = serializer.Deserialize(fsNow) as EncryptPrefs;
-                        fsNow.Close();
+                        using (FileStream fsNow = new FileStream(latestSaveFromNow, FileMode.Open))
+                        {
+                            fromNowEncPrefs = serializer.Deserialize(fsNow) as EncryptPrefs;
+                        }
 
-                        FileStream fsClosest = new FileStream(closestSaveToNow, FileMode.Open);
-                        closestEncPrefs = serializer.Deserialize(fsClosest) as EncryptPrefs;
-                        fsClosest.Close();
+                        using (FileStream fsClosest = new FileStream(closestSaveToNow, FileMode.Open))
+                        {
+                            closestEncPrefs = serializer.Deserialize(fsClosest) as EncryptPrefs;
+                        }
 
                         if (fromNowEncPrefs != null && closestEncPrefs != null)
                         {

@@ -191,6 +191,28 @@ public class CoreLoopTests
 	}
 
 	[Fact]
+	public void ASaveDatedAheadOfTheClockIsLoadedWhenItHoldsMorePurchases()
+	{
+		PlayFab.PlayFabStandIn.Reset();
+		Game.Start();
+		TapBlock();
+		PauseSave();
+		TapBlock();
+		PauseSave();
+		UnityEngine.Purchasing.StandInStore.ApproveNextPurchase();
+		IAPController.Purchase(Struts.IAP.RunicMed);
+		Game.Run(2);
+		Assert.Equal(1, GameData.iAPsPurchased);
+		PauseSave();
+		// The clock was set back since the newest save.
+		string newest = Game.Saves().OrderBy(File.GetLastWriteTimeUtc).Last();
+		File.SetLastWriteTimeUtc(newest, DateTime.UtcNow.AddHours(1));
+
+		Game.Start(Game.DataDir);
+		Assert.Equal(1, GameData.iAPsPurchased);
+	}
+
+	[Fact]
 	public void OldSavesAreTrimmedAndResetGameWipesThem()
 	{
 		Game.Start();
