@@ -634,7 +634,7 @@ public static class GameData {
 
 	/// <summary>
 	/// The chance is e^(-0.05·level - 5.3). Example: level 1 gives e^-5.35 ≈ 0.00475, and level 10
-	/// gives e^-5.8 ≈ 0.00303. A result above the base chance becomes 0, not clamped to the base.
+	/// gives e^-5.8 ≈ 0.00303. A result above the base chance is clamped to the base.
 	/// Level 0 leaves the chance unchanged.
 	/// </summary>
 	public static void recalculateDropChance(Struts.ItemType type, int index, ref double GLOBAL_CHANCE, double BASE_CHANCE) {
@@ -657,7 +657,7 @@ public static class GameData {
 			GLOBAL_CHANCE = Math.Pow(Math.E, m);
 
 			if (GLOBAL_CHANCE > BASE_CHANCE) {
-				GLOBAL_CHANCE = 0d;
+				GLOBAL_CHANCE = BASE_CHANCE;
 			}
 			if (GLOBAL_CHANCE < 0d) {
 				GLOBAL_CHANCE = 0d;
@@ -1681,12 +1681,12 @@ public static class GameData {
 			// A recovery load skips idle earnings and cooldown catch-up, because the cloud
 			// timestamp does not describe this device's downtime.
 			if (!fromRecovery && long.TryParse(encprefs.lastSaveTime, out lUnixTimeStamp)) {
-				// When a welcome popup shows, lastSaveTime is not updated from the save and no
-				// idle reward is granted. Cooldowns are still advanced.
+				// The timestamp is stored as a Windows file time, not Unix seconds, despite
+				// the variable name.
+				lastSaveTime = DateTime.FromFileTimeUtc(lUnixTimeStamp);
+				// When a welcome popup shows, no idle reward is granted. Cooldowns are still
+				// advanced from the save's time.
 				if (!ShowingNewVersionWelcomePopup(encprefs)) {
-					// The timestamp is stored as a Windows file time, not Unix seconds, despite
-					// the variable name.
-					lastSaveTime = DateTime.FromFileTimeUtc(lUnixTimeStamp);
 					HandleIdlePPSgain(lastSaveTime, encprefs.activeBiome);
 				}
 				PlayerController.UpdateCoolDownTimers(lastSaveTime);

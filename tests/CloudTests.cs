@@ -349,4 +349,22 @@ public class CloudTests
 			GameData.ProcessEvents();
 		}
 	}
+
+	[Fact]
+	public void AnOwnedPumpkinKeepsItsDropChanceInTheHarvest()
+	{
+		Game.Start();
+		try
+		{
+			GameData.specialEventList = "harvest:" + InDays(2);
+			GameData.ProcessEvents();
+			GameData.AwardUnlockableSeasonalItem(Struts.SeasonalItem.Pumpkin);
+			Assert.Equal(GameData.BASE_PUMPKIN_CHANCE_PUMPKINPPS, GameData.PUMPKIN_CHANCE_PUMPKINPPS);
+		}
+		finally
+		{
+			GameData.specialEventList = "none:1";
+			GameData.ProcessEvents();
+		}
+	}
 }
