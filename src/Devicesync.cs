@@ -102,8 +102,14 @@ public static class DeviceSync
                     (eCloudScriptResult) =>
                 {
                     PFErrorHandler.LogCloudScriptResult(eCloudScriptResult);
-                        // The cast throws if FunctionResult is missing or not a JSON object.
-                        JsonObject funcResults = (JsonObject)eCloudScriptResult.FunctionResult;
+                        // A missing result, or one that is not a JSON object, ends the flow with an error.
+                        JsonObject funcResults = eCloudScriptResult.FunctionResult as JsonObject;
+                        if (funcResults == null) {
+                            InputController.StopActivityIndicator ();
+                            ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Sync Error 001", 
+                                "Please try again", true), false);
+                            return;
+                        }
                         object resultMessage;
                         if (funcResults.TryGetValue("resultMessage", out resultMessage)) {
                             switch (resultMessage.ToString())
