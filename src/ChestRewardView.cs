@@ -183,8 +183,8 @@ public class ChestRewardView
     }
 
     /// <summary>
-    /// This runs only when the GC collects the object, so the endlessly looping glow rotations may
-    /// continue until then.
+    /// Closing the window already cancels the endlessly looping glow rotations and empties the
+    /// list, so after a close this finds nothing to cancel.
     /// </summary>
     ~ChestRewardView()
     {
@@ -273,6 +273,11 @@ public class ChestRewardView
                     // the chest state machine forward once. GUIclosingDown keeps the button from
                     // firing a second time.
                     LeanTween.scale(windowRect_ani, new Vector2(windowRect.width, 0.0f), 0.3f).setEase(LeanTweenType.easeOutCirc);
+                    foreach (int id in tweenIds)
+                    {
+                        LeanTween.cancel(id);
+                    }
+                    tweenIds.Clear();
                     GUIclosingDown = true;
                     GameData.Chest_stateMachine(Struts.Chest_state.ChestClose);
                 }

@@ -488,8 +488,11 @@ public class DailyRewardsGUI : MonoBehaviour {
                 CloseAnimation(); // Close window
             }
         }
-        else if (rBtn.alpha == 1.0f && GUI.Button(screenRect, GUIContent.none, GUIStyle.none)) {
-            CloseAnimation(); // Close window
+        else if (rBtn.alpha == 1.0f && GUI.Button(hasReward ? rBtn.rect : screenRect, GUIContent.none, GUIStyle.none)) {
+            if (hasReward)
+                CollectClicked(); // Collect reward
+            else
+                CloseAnimation(); // Close window
         }
     }
 

@@ -7,6 +7,7 @@ public class GUI_imagePulse : MonoBehaviour
     public bool isActive = false;
     public LTRect tweenRect;
     public Texture2D textureToShow;
+    private int[] tweenIds = new int[0];
 
     void Start()
     {
@@ -35,7 +36,12 @@ public class GUI_imagePulse : MonoBehaviour
 
     public void showIndicatorWithSize(Texture2D image, Rect size)
     {
-        // Resets to the starting point each call so repeated shows animate from the same place.
+        // Resets to the starting point each call so repeated shows animate from the same place; the
+        // tweens of an earlier show are cancelled first so they cannot move or hide this one.
+        foreach (int id in tweenIds)
+        {
+            LeanTween.cancel(id);
+        }
         tweenRect.alpha = 0;
         tweenRect.width = 1;
         tweenRect.height = 1;
@@ -44,10 +50,12 @@ public class GUI_imagePulse : MonoBehaviour
         textureToShow = image;
         Vector2 to = new Vector2(size.x, size.y);
         Vector2 size2 = new Vector2(size.width, size.height);
-        LeanTween.alpha(tweenRect, 1, 0.6f).setEase(LeanTweenType.easeOutCirc);
-        LeanTween.move(tweenRect, to, 1f).setEase(LeanTweenType.easeOutBounce);
-        LeanTween.scale(tweenRect, size2, 1f).setEase(LeanTweenType.easeOutBounce);
-        // Fade-out waits 2 seconds so it begins after the move and scale finish.
-        LeanTween.alpha(tweenRect, 0, 0.8f).setEase(LeanTweenType.easeOutCirc).setDelay(2f);
+        tweenIds = new int[] {
+            LeanTween.alpha(tweenRect, 1, 0.6f).setEase(LeanTweenType.easeOutCirc).uniqueId,
+            LeanTween.move(tweenRect, to, 1f).setEase(LeanTweenType.easeOutBounce).uniqueId,
+            LeanTween.scale(tweenRect, size2, 1f).setEase(LeanTweenType.easeOutBounce).uniqueId,
+            // Fade-out waits 2 seconds so it begins after the move and scale finish.
+            LeanTween.alpha(tweenRect, 0, 0.8f).setEase(LeanTweenType.easeOutCirc).setDelay(2f).uniqueId
+        };
     }
 }

@@ -128,10 +128,9 @@ public class NotifPermPopup : PopupView
 		{
 			if (GUI.Button(dismissButton.rect, GUIContent.none, GUIStyle.none))
 			{
-				// Either button marks the request as done and turns chest notifications on; only
-				// the logged choice differs.
+				// Either button marks the request as done; Dismiss leaves chest notifications off.
 				GameData.pushNotifPermRequested = true;
-				GameData.chestNotifEnabled = true;
+				GameData.chestNotifEnabled = false;
 				popUpComplete = true;
 				AppEventsLogger.LogNotifPopupComplete(false);
 			}

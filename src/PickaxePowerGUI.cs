@@ -109,7 +109,7 @@ public class PickaxePowerGUI : MonoBehaviour
 					rScroll.height = rPowIcon.height*.2f * lastPartMod;
 				}else if(progWidthPerc >= .95f)
 				{
-					lastPartMod = (1-progWidthPerc)/0.05f/1;
+					lastPartMod = (progWidthPerc-.95f)/0.05f/1;
 					rScroll.height = rPowIcon.height*.9f + rPowIcon.height*.1f * lastPartMod;
 				}else
 				{

@@ -26,6 +26,13 @@ public class GearTests
 	/// <summary>Taps the price button of a gear store row.</summary>
 	static void Buy(string title) { Game.TapAt(540, ScrollTo(title).Rect.y + 52); }
 
+	/// <summary>The height of the power icon shown through the cooldown's fill.</summary>
+	static float PowerIconFill()
+	{
+		string icon = PickaxeController.GetPowIcon(PickaxeController.ActivePickaxe).name;
+		return ScreenRecord.Entries.Last(e => e.Kind == "DrawTexture" && e.Texture == icon).Rect.height;
+	}
+
 	/// <summary>The debug menu's block breaker (GUITest "BreakCycle") runs until the pickaxe power starts.</summary>
 	static void BreakBlocksUntilPower()
 	{
@@ -90,6 +97,11 @@ public class GearTests
 		EngineHost.Hold(35, 190, 0.5f); // the power icon shows the time left while held
 		Game.Run(0.3f);
 		Assert.Contains("Cooldown:  9:", Game.Find("Cooldown:", "Label").Text);
+		// in the last 5 percent of the cooldown the icon's fill keeps growing (90 to 100 percent of its height)
+		Game.Run(PickaxePowerController.CurrentCooldown - 20);
+		float fill = PowerIconFill();
+		Game.Run(10);
+		Assert.True(PowerIconFill() > fill, "fill " + fill + " then " + PowerIconFill());
 		Game.Run(600);
 		Assert.Equal(PickaxePowerController.PowerState.Ready, PickaxePowerController.CurrentPowerState);
 	}

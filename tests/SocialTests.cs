@@ -111,6 +111,25 @@ public class SocialTests
 		Assert.Equal(9, GameData.daysRewardedStreak);
 	}
 
+	[Fact]
+	public void DailyReward_LastHourOfTheServerDayStillCollects()
+	{
+		StartPlayer();
+		// The server's time at login is half an hour before its day ends, the day after the last reward.
+		DateTime late = Common.FromUnixTime(DailyRewardsGUI.PFUnix).Date.AddHours(23.5);
+		GameData.lastDailyDayRewarded = late.DayOfYear - 1;
+		GameData.daysRewardedStreak = 4;
+		int runic = RunicDust.GetRunic();
+		DailyRewardsGUI.ShowDailyReward(Common.ToUnixTime(late));
+		RunUntil(() => Shown("Collect"));
+		Game.Run(2);
+		Game.Tap("Collect");
+		Game.Run(2);
+		Assert.Equal(runic + 10, RunicDust.GetRunic());
+		Assert.Equal(5, GameData.daysRewardedStreak);
+		Assert.Equal(late.DayOfYear, GameData.lastDailyDayRewarded);
+	}
+
 	// ---- 15 Mobs
 
 	[Fact]
@@ -264,6 +283,9 @@ public class SocialTests
 		reply("blocks-Runic-50", GameData.userID); // runic goes to the balance, not the inventory
 		Assert.Equal(runic + 50, RunicDust.GetRunic());
 		Assert.Equal(runicBlocks, Blocks(BlockIndex.Runic));
+		// shown a second after the dirt's, the runic picture keeps its own time: the dirt's fade-out does not hide it
+		Game.Run(1.3f);
+		Assert.Contains(ScreenRecord.Entries, e => e.Kind == "DrawTexture" && e.Texture == "Textures/Inventory/runic");
 		reply("pickaxe-Diamond", GameData.userID);
 		Assert.True(GameData.pickaxesUnlocked[(int)Pickaxe.Diamond]);
 	}
@@ -364,8 +386,8 @@ public class SocialTests
 
 	// ---- 22 Notifications
 
-	[Fact]
-	public void Notifications_PromptAfterChestThenPublishedOnPauseClearedOnResume()
+	/// <summary>A player never asked opens a small chest; the notification prompt comes up after it.</summary>
+	static void ChestThenNotifPrompt()
 	{
 		StartPlayer();
 		GameData.pushNotifPermRequested = false; // never asked (the game's resetData keeps this)
@@ -381,6 +403,12 @@ public class SocialTests
 		Game.Tap("Continue");
 		RunUntil(() => Shown("More Chests!"));
 		Game.Run(1);
+	}
+
+	[Fact]
+	public void Notifications_PromptAfterChestThenPublishedOnPauseClearedOnResume()
+	{
+		ChestThenNotifPrompt();
 		Game.Tap("Notify me");
 		Assert.True(GameData.chestNotifEnabled);
 		Assert.True(GameData.pushNotifPermRequested);
@@ -392,5 +420,14 @@ public class SocialTests
 		Assert.Contains("Treasure awaits!", paused);
 		string resumed = Logged(() => { EngineHost.Pause(false); Game.Run(1); });
 		Assert.Contains("Local notifications cleared: 1", resumed);
+	}
+
+	[Fact]
+	public void Notifications_DismissLeavesChestNotificationsOff()
+	{
+		ChestThenNotifPrompt();
+		Game.Tap("Dismiss");
+		Assert.False(GameData.chestNotifEnabled);
+		Assert.True(GameData.pushNotifPermRequested);
 	}
 }
