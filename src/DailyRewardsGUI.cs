@@ -166,7 +166,7 @@ public class DailyRewardsGUI : MonoBehaviour {
                         GameData.lastDailyDayRewarded = dayOfYear;
                     }
                 }
-                else if (dayOfYear - GameData.lastDailyDayRewarded <= MaxDayDelta) // Day delta is less than or equal to the max allowed
+                else if (dayOfYear - GameData.lastDailyDayRewarded + (dayOfYear < GameData.lastDailyDayRewarded ? 365 : 0) <= MaxDayDelta) // Day delta (counted on into the new year) is less than or equal to the max allowed
                 {
                     changedDaysRewardedStreak = GameData.daysRewardedStreak + 1;
                 }

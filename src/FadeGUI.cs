@@ -34,6 +34,11 @@ public class FadeGUI : MonoBehaviour {
         GUIextensions.ScreenRescaled += UpdateFadeScreenRect;
     }
 
+    private void OnDestroy()
+    {
+        GUIextensions.ScreenRescaled -= UpdateFadeScreenRect;
+    }
+
     private void OnGUI()
     {
         if (fadeing)

@@ -56,6 +56,11 @@ public class GUITest : MonoBehaviour {
         GUIextensions.ScreenRescaled += CalcGUILocations;
     }
 
+    void OnDestroy()
+    {
+        GUIextensions.ScreenRescaled -= CalcGUILocations;
+    }
+
     void testFunc()
     {
         Debug.Log("Cooldown? " + PlayerController.EnchantSpell.CurrentAbilityState + " " + PlayerController.EnchantSpell.CoolDown);
@@ -175,8 +180,9 @@ public class GUITest : MonoBehaviour {
 
     void TutButton(int index, string text, Action callback) {
         // The style is built lazily on first draw because FontSizeCalc needs the label text, which
-        // only the calling menu knows.
-        if (buttonStyles[index] == null) {
+        // only the calling menu knows. It is built in the Repaint pass only, so the buttons an old
+        // menu still draws after a press switched menus do not fill the new menu's cache.
+        if (buttonStyles[index] == null && Event.current.type == EventType.Repaint) {
             buttonStyles[index] = new GUIStyle();
             buttonStyles[index].alignment = TextAnchor.MiddleCenter;
             buttonStyles[index].normal.textColor = Color.white;

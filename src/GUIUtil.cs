@@ -89,7 +89,7 @@ public static class GUIUtil
         // parts.
         double normnum = num / Math.Pow(10, lognum*3);
         int firstPart = (int)(normnum);
-        int secondPart = (int)((normnum - firstPart)*10);
+        int secondPart = (int)(num * 10 / Math.Pow(10, lognum*3)) % 10;
         
         return firstPart.ToString() + ((secondPart > 0) ? "." + secondPart.ToString() : "") + (!string.IsNullOrEmpty(suff) ? " " + suff : "");
     }
@@ -123,7 +123,7 @@ public static class GUIUtil
         
         float normnum = num / Mathf.Pow(10, lognum*3);
         int firstPart = (int)(normnum);
-        int secondPart = (int)((normnum - firstPart)*10);
+        int secondPart = (int)(num * 10 / Mathf.Pow(10, lognum*3)) % 10;
         
         return firstPart.ToString() + ((secondPart > 0) ? "." + secondPart.ToString() : "") + (!string.IsNullOrEmpty(suff) ? " " + suff : "");
     }

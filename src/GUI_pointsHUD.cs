@@ -39,8 +39,8 @@ public class GUI_pointsHUD : MonoBehaviour
         SPAWN_RANGE_X_MAX = displayArea.xMax - displayArea.width * 0.1f;
 
         // Landscape uses a taller spawn band, 20%–80% of the height, against 30%–70% in portrait.
-        SPAWN_RANGE_Y_MIN = displayArea.height * (GUIextensions.IsLandscape ? 0.2f : 0.3f);
-        SPAWN_RANGE_Y_MAX = displayArea.height * (GUIextensions.IsLandscape ? 0.8f : 0.7f);
+        SPAWN_RANGE_Y_MIN = displayArea.y + displayArea.height * (GUIextensions.IsLandscape ? 0.2f : 0.3f);
+        SPAWN_RANGE_Y_MAX = displayArea.y + displayArea.height * (GUIextensions.IsLandscape ? 0.8f : 0.7f);
 
         UpdateFonts(displayArea);
     }
@@ -110,8 +110,7 @@ public class GUI_pointsHUD : MonoBehaviour
 
         if (PickaxeController.ActivePickaxe == Pickaxe.Rainbow)
         {
-            // normalStyle is shared by all normal labels, so setting its colour recolours every
-            // visible one, not just this label.
+            // Each normal label gets its own copy of normalStyle below, so it keeps this colour.
             normalStyle.normal.textColor = rainbowColorCycle();
         }
         else
@@ -130,7 +129,7 @@ public class GUI_pointsHUD : MonoBehaviour
         }
         else
         {
-            p.style = normalStyle;
+            p.style = new GUIStyle(normalStyle);
         }
 
         HUD_list.Add(p);

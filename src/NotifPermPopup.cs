@@ -78,7 +78,7 @@ public class NotifPermPopup : PopupView
 		// The note gets a double gap to set it apart from the buttons.
 		noteRect = new LTRect(backgroundRect.x + xJump,
 							yesButton.rect.yMax + yJump*2,
-		                      backgroundRect.width - (xJump*2), backgroundRect.height *0.2f, 0);
+		                      backgroundRect.width - (xJump*2), backgroundRect.height *0.08f, 0);
 		
 		titleStyle = new GUIStyle(GUIUtil.baseTextStyle);
 		titleStyle.alignment = TextAnchor.MiddleCenter;

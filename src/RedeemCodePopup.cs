@@ -154,7 +154,7 @@ public class RedeemCodePopup : PopupView {
 
                 if (keyboardShowHack == false) { // to free up keyboard (reset keyboard)
                     // mobile or editor behavior
-                    if ( (Input.touchCount > 0 && textField.rect.Contains(Input.touches[0].position)) || 
+                    if ( (Input.touchCount > 0 && textField.rect.Contains(new Vector2(Input.touches[0].position.x, Screen.height - Input.touches[0].position.y))) || 
                             (Input.GetMouseButtonDown(0) && textField.rect.Contains(Event.current.mousePosition)) ) {
 
                         keyboardShowHack = true;

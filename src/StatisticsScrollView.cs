@@ -335,9 +335,11 @@ public class StatisticsScrollView : GUITouchScrollView {
             seasonLine.Enabled = true;
             Stats.Add(seasonLine);
         }
-        else if(GameData.ACTIVE_SEASON == Struts.SpecialEvent.None && seasonLine != null)
+        else if(seasonLine != null)
         {
-            seasonLine.Enabled = false;
+            seasonLine.Enabled = GameData.ACTIVE_SEASON != Struts.SpecialEvent.None;
+            if (seasonLine.Enabled)
+                seasonLine.update(Translation.GetLocString(GameData.ACTIVE_SEASON));
         }
 
         if(pfLine != null)
