@@ -58,6 +58,14 @@ public class PickaxePowerGUI : MonoBehaviour
 		PickaxeGO_Controller.PickaxeChange += OnPickaxeChange;
 		GUIextensions.ScreenRescaled += ScreenRescaleEvent;
 	}
+
+	void OnDestroy()
+	{
+		PickaxePowerController.PickaxePowerBlockUpdateEvent -= OnPowerProgressUpdate;
+		PickaxePowerController.PickaxePowerEvent -= OnPowerEvent;
+		PickaxeGO_Controller.PickaxeChange -= OnPickaxeChange;
+		GUIextensions.ScreenRescaled -= ScreenRescaleEvent;
+	}
 	
 	private void UpdateDimensions()
 	{
