@@ -77,6 +77,8 @@ public class Biome
             });
 
             Dictionary<BlockIndex, int> blocksDictionary = new Dictionary<BlockIndex,int>();
+            // The draws use their own generator: System.Random is not safe across threads.
+            System.Random backgroundRand = new System.Random();
 
             //Begin Background Blocks
             double remainingDam = GameData.ppsIdleHitDamage * seconds;
@@ -111,9 +113,8 @@ public class Biome
                     
                     return;
                 }
-                // getNextLevel also resets and replaces currentBlock, so this loop changes the
-                // live block from the worker thread.
-                var nextBlock = getNextLevel();
+                // A background draw leaves currentBlock, the block the player is hitting, alone.
+                var nextBlock = getNextLevel(backgroundRand);
                 var blockType = Block.CurrentBlockToRealBlock(nextBlock.BlockType);
                 // Runic draws are skipped without spending any damage.
                 if (nextBlock.BlockType == BlockIndex.Runic)
@@ -213,22 +214,30 @@ public class Biome
         int rand = UnityEngine.Random.Range(0, currentBlockPickUpAudio.Count);
         return currentBlockPickUpAudio[rand];
     }
-    public Block getNextLevel()
+    /// <summary>
+    /// A background count (on a worker thread) passes its own generator: its draws then only
+    /// return a block, and leave currentBlock and its state alone.
+    /// </summary>
+    public Block getNextLevel(System.Random backgroundRand = null)
     {//new block, let's setup the current block and reset all needed state values.
         // Blocks are shared objects reused by later draws, so the outgoing block is reset before
         // it is replaced.
-        currentBlock.BlockCurrentHealth = currentBlock.BlockBaseHealth;
-        currentBlock.hasPlayerInteracted = false;
+        if (backgroundRand == null)
+        {
+            currentBlock.BlockCurrentHealth = currentBlock.BlockBaseHealth;
+            currentBlock.hasPlayerInteracted = false;
+        }
         //get a new random block
-        double test = ResourceManager.rand.NextDouble();
+        double test = (backgroundRand ?? ResourceManager.rand).NextDouble();
         for (int i = 0; i < currentBlocks.Count; i++)
         {
             // Ranges are cumulative fractions of 0..1. Both bounds are inclusive, so a value on a
             // boundary goes to the earlier block.
             if (test >= currentBlocks[i].BlockRange[0] & test <= currentBlocks[i].BlockRange[1])
             {
-                currentBlock = currentBlocks[i];
-                return currentBlock;
+                if (backgroundRand == null)
+                    currentBlock = currentBlocks[i];
+                return currentBlocks[i];
             }
         }
         // This is reached when no range matches the draw. It returns the first non-runic block of

@@ -228,14 +228,13 @@ public static class PickaxePowerController
             return;
 
         // Breaks are counted only while the meter can fill; during Active, Cooldown or End they
-        // are ignored. Every counted break also runs a progress update straight away.
+        // are ignored. The timer's next tick turns the count into progress.
         if (
             CurrentPowerState == PowerState.Ready ||
             CurrentPowerState == PowerState.LevelOne ||
             CurrentPowerState == PowerState.LevelTwo)
         {
             CurrentBlocksBrokenCount++;
-            UpdateProgressEvent();
         }
     }
 

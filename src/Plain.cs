@@ -20,6 +20,7 @@ public class Plain : Biome
         currentBlocks = new List<Block>();
         biomeIdleMaxHit = 10;
         BiomeStatCalculation(this.biomeLocation,ref blockHealthRarity,this.currentBlocks);
+        this.BlockHealthRarityRatio = blockHealthRarity;
         
         // The idle hit is capped at 3% of the expected block health. An expected health of 1000
         // allows 30 per idle hit.

@@ -124,6 +124,24 @@ public class CoreLoopTests
 	}
 
 	[Fact]
+	public void TimeAwayLeavesTheBlockBeingMinedAsItWas()
+	{
+		Game.Start();
+		GameData.ppsEquipmentLevels[0] = 1;
+		GameData.updatePPS();
+		TapBlock();
+		Block block = GameData.currentBiome.currentBlock;
+		double health = block.BlockCurrentHealth;
+		Assert.True(health < block.BlockBaseHealth);
+		// the idle miners' blocks are counted on a worker thread, beside the block on screen
+		Game.Away(1000);
+		for (int i = 0; i < 500 && Game.Find("Counting blocks...", "Label") != null; i++) { Thread.Sleep(20); Game.Run(0.1f); }
+		Assert.Null(Game.Find("Counting blocks...", "Label"));
+		Assert.Same(block, GameData.currentBiome.currentBlock);
+		Assert.True(block.BlockCurrentHealth <= health, block.BlockCurrentHealth + " > " + health);
+	}
+
+	[Fact]
 	public void SaveAndLoad()
 	{
 		Game.Start();

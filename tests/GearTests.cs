@@ -37,7 +37,7 @@ public class GearTests
 	static void BreakBlocksUntilPower()
 	{
 		Game.Tap("BreakCycle");
-		for (int i = 0; i < 10 && !PickaxePowerController.IsActive; i++) Game.Run(0.5f);
+		for (int i = 0; i < 60 && !PickaxePowerController.IsActive; i++) Game.Run(0.5f);
 		Game.Tap("BreakCycle");
 		Assert.True(PickaxePowerController.IsActive);
 	}
@@ -267,17 +267,21 @@ public class GearTests
 	{
 		Game.Start();
 		Game.Run(2);
-		// each break adds 0.04 at once, each second of the timer takes 0.01
+		// each second of the timer adds 0.04 if blocks broke in it, however many, and takes 0.01 if none did
 		ResourceManager.BlockLevelManager.blockLevelHit();
-		Game.Run(0.1f);
+		while (PickaxePowerController.PercentCompleteThreshold == 0) EngineHost.Frame(1f / 30f); // a tick
 		float m = PickaxePowerController.PercentCompleteThreshold;
-		while (PickaxePowerController.PercentCompleteThreshold == m) EngineHost.Frame(1f / 30f); // a tick
-		for (int i = 0; i < 9; i++) { ResourceManager.BlockLevelManager.blockLevelHit(); Game.Run(0.1f); }
-		Assert.Equal(m - 0.01f + 0.36f, PickaxePowerController.PercentCompleteThreshold, 3);
+		Assert.Equal(0.04f, m, 3);
+		for (int i = 0; i < 5; i++) { ResourceManager.BlockLevelManager.blockLevelHit(); Game.Run(0.1f); }
+		Assert.Equal(m, PickaxePowerController.PercentCompleteThreshold);
+		while (PickaxePowerController.PercentCompleteThreshold == m) EngineHost.Frame(1f / 30f); // the next tick
+		Assert.Equal(m + 0.04f, PickaxePowerController.PercentCompleteThreshold, 3);
+		Game.Run(3.5f);
+		Assert.Equal(m + 0.01f, PickaxePowerController.PercentCompleteThreshold, 3);
+		for (int i = 0; i < 8; i++) { ResourceManager.BlockLevelManager.blockLevelHit(); Game.Run(1); }
+		Assert.Equal(m + 0.33f, PickaxePowerController.PercentCompleteThreshold, 3);
 		Assert.Equal(PickaxePowerController.PowerState.LevelOne, PickaxePowerController.CurrentPowerState);
-		Game.Run(4);
-		Assert.Equal(m - 0.05f + 0.36f, PickaxePowerController.PercentCompleteThreshold, 3);
-		Game.Run(3);
+		Game.Run(5);
 		Assert.Equal(PickaxePowerController.PowerState.Ready, PickaxePowerController.CurrentPowerState);
 		m = PickaxePowerController.PercentCompleteThreshold;
 		// idle hits do not count
