@@ -14,6 +14,8 @@ public class BonePickaxePower : MonoBehaviour
     void OnDestroy()
     {
         PickaxePowerController.PickaxePowerEvent -= CheckPowerEvent;
+        GameData.TouchPickEvent -= SlashEffect;
+        GameData.SwingPickEvent -= SlashEffect;
         // Restores the master light in case the object is removed while the power is active and
         // the light is still dimmed.
         MasterLightScript.masterLightScriptReference.ResetLightIntensity();
@@ -31,7 +33,8 @@ public class BonePickaxePower : MonoBehaviour
     {
         ResourceManager.AudioManager.audioPlay(wolfHowl);
         MasterLightScript.masterLightScriptReference.FadeLightIntensity(1, 0, false);
-        // Slash handlers stay attached only for the active phase; EndEffect detaches them.
+        // Slash handlers stay attached only for the active phase; EndEffect (or OnDestroy)
+        // detaches them.
         GameData.TouchPickEvent += SlashEffect;
         GameData.SwingPickEvent += SlashEffect;
     }

@@ -22,6 +22,7 @@ public class FireworkObjectScript : MonoBehaviour
     void OnDestroy()
     {
         PickaxePowerController.PickaxePowerEvent -= CheckPowerEvent;
+        PickaxeController.PickaxeSwitched -= PickaxeSwitched;
     }
 
     public void SetXPosition(float xPosition)

@@ -11,6 +11,10 @@ public class ParticleSystemManager : MonoBehaviour {
         OnBiomeChange();
     }
 
+    void OnDestroy() {
+        GameData.BiomeChange -= OnBiomeChange;
+    }
+
     void OnBiomeChange() {
         Struts.Biomes currBiome = GameData.currentBiome.biomeLocation;
 

@@ -35,6 +35,11 @@ public class RainForestEffect : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        GameData.BiomeChange -= OnRainForestChange;
+    }
+
     void Update()
     {
        

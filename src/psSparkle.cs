@@ -60,6 +60,11 @@ public class psSparkle : MonoBehaviour {
         }
 	}
 
+    void OnDestroy()
+    {
+        GameData.BlockMaterialUpdate -= RefreshParticleSystem;
+    }
+
     private void RefreshParticleSystem()
     {
         if (colorIndex.ContainsKey(GameData.currentBiome.currentBlock.BlockType))

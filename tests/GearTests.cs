@@ -107,6 +107,38 @@ public class GearTests
 	}
 
 	[Fact]
+	public void PowerTouchEffectsEndWithTheirPickaxeSwitchedAwayMidPower()
+	{
+		Game.Start();
+		var splats = new SplatterSystem.MeshSplatterManager[1];
+		// the power's touch effect: the bone's slash (gone a second later), the paintbrush's splat
+		Func<Pickaxe, int> effects = pick => pick == Pickaxe.Bone ? (GameObject.Find("BoneSlash(Clone)") != null ? 1 : 0) : splats[0].Splats.Count;
+		Action tapBlock = () => { System.Threading.Thread.Sleep(60); EngineHost.Tap(580, 600); while (!EngineHost.InputIdle) EngineHost.Frame(1f / 30f); };
+		foreach (Pickaxe pick in new[] { Pickaxe.Bone, Pickaxe.PaintBrush })
+		{
+			PickaxeController.UnlockPickaxe(pick);
+			PickaxeGO_Controller.setActivePickaxe(pick, false);
+			Game.Run(1);
+			PickaxePowerController.SetState(PickaxePowerController.PowerState.CooldownComplete); // as the store's cooldown refresh
+			splats[0] = GameObject.Find("SplatterMeshSystem(Clone)")?.GetComponent<SplatterSystem.MeshSplatterManager>();
+			BreakBlocksUntilPower();
+			int n = effects(pick);
+			tapBlock();
+			Assert.True(effects(pick) > n);
+
+			// the debug menu puts the wood pickaxe back while the power runs
+			Game.Tap("Pickaxe Menu");
+			Game.Tap("Reset All");
+			Game.Tap("Back");
+			Assert.Equal(Pickaxe.Wood, PickaxeController.ActivePickaxe);
+			Game.Run(1);
+			n = effects(pick);
+			tapBlock();
+			Assert.Equal(n, effects(pick));
+		}
+	}
+
+	[Fact]
 	public void Job8_GearStoreSellsGearItemsAndPowerups()
 	{
 		Game.Start();
