@@ -338,7 +338,7 @@ public class Biome
                     runicRangeWeight = blocks.Value.BlockBaseChance;
                 }
                 //set our biggest range weight.
-                else if (blocks.Value.BlockChance > currentHighestBlockValue)
+                else if (blocks.Value.BlockBaseChance > currentHighestBlockValue)
                 {
                     MostRareCommonBlock = blocks.Value.BlockType;
                     currentHighestBlockValue = blocks.Value.BlockBaseChance;

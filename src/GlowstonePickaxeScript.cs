@@ -47,6 +47,7 @@ public class GlowstonePickaxeScript : MonoBehaviour
             glowStoneLight.intensity = Mathf.Lerp(startIntensity, endIntensity, t);
             yield return new WaitForEndOfFrame();
         }
+        glowStoneLight.intensity = endIntensity;
 
     }
        

@@ -105,6 +105,7 @@ public class HologramControlScript : MonoBehaviour {
 		} else if(SourceMeshObject){
 			newVertices =SourceMeshObject.vertices;
 		}else{
+			newVertices = new Vector3[0];
 			Debug.Log ("No Mesh assigned, please assign one.");
 		}
 		if (GatherPos) {

@@ -78,6 +78,8 @@ public class MainLaserPickaxeScript : MonoBehaviour {
 
     private bool isFirstLaserHit = true;
 
+    private Coroutine laserPrepRoutine;
+
     // Use this for initialization
     void Start () {
         // Element 0 of each end array gives its extended position, so these arrays must not be
@@ -102,6 +104,9 @@ public class MainLaserPickaxeScript : MonoBehaviour {
         lastTouchTime = 0;
         signalLaserStart = false;
         isFirstLaserHit = true;
+        // A preparation still waiting is dropped, so beams need a new touch and a full hold.
+        if (laserPrepRoutine != null) StopCoroutine(laserPrepRoutine);
+        isLaserBeingPrepped = false;
         TurnOffLaserBeam();
     }
 
@@ -139,7 +144,7 @@ public class MainLaserPickaxeScript : MonoBehaviour {
                 StartCoroutine(hitLaserBlock());
             } else {
                 if ((Time.time - lastTouchTime) <= 0.25f && isLaserBeingPrepped == false) {
-                    StartCoroutine(signalLaserStartRoutine()); 
+                    laserPrepRoutine = StartCoroutine(signalLaserStartRoutine()); 
                 }
             }
 

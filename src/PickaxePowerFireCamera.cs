@@ -25,6 +25,8 @@ public class PickaxePowerFireCamera : MonoBehaviour
         }
         else
         {
+            // A delayed start still waiting must not switch the shake on after this.
+            StopAllCoroutines();
             ResourceManager.camAnimation.pickaxePowerFireShake(false);
         }
     }

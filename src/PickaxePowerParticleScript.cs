@@ -90,6 +90,8 @@ public class PickaxePowerParticleScript : MonoBehaviour
 
     private void TriggerParticleSystem(bool turnOn)
     {
+        // Turning off also drops any turn-on still waiting for its delay.
+        if (!turnOn) StopAllCoroutines();
         StartCoroutine(triggerParticleSystem(turnOn));
     }
 

@@ -136,8 +136,8 @@ public class PickaxeScript : MonoBehaviour
             LeanTween.cancel(swingingOutLeanTweenId);
             LeanTween.cancel(swingingInLeanTweenId);
             // The swing-in only covers the angle left to go. From 15° the duration is (30 - 15) /
-            // 30 * 0.1 = 0.05 s.
-            swingAnimationDuration = (maxAngleSwing - gameObject.transform.eulerAngles.z) / maxAngleSwing * timeToSwingAnimate;
+            // 30 * 0.1 = 0.05 s. A tilt below 0 (read as 340° and so on) is taken as negative.
+            swingAnimationDuration = (maxAngleSwing - (Mathf.Repeat(gameObject.transform.eulerAngles.z + 180f, 360f) - 180f)) / maxAngleSwing * timeToSwingAnimate;
             // At exactly 30° the formula gives 0, so the full duration is used.
             swingAnimationDuration = swingAnimationDuration == 0f ? timeToSwingAnimate : swingAnimationDuration;
         }

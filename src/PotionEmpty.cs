@@ -49,7 +49,7 @@ public class PotionEmpty : MonoBehaviour {
 		{
 			// After the first contact the spin and shrink stop.
 			if(hasHit) { return; }
-			potionRigidBody.AddTorque(randomRotation);
+			potionRigidBody.AddTorque(randomRotation * (Time.deltaTime / Time.fixedDeltaTime));
 			
 			transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(targetScale, targetScale, targetScale), Time.deltaTime * shrinkSpeed);
 		}
@@ -72,6 +72,7 @@ public class PotionEmpty : MonoBehaviour {
 		if(colider.name == "Quad_Floor")
 			{
 				hasBroken = true;
+				hasHit = true;
 				ResourceManager.AudioManager.audioPlay(GlassBreakSound, 1);
 				return;
 			}

@@ -50,7 +50,7 @@ public class RainForestEffect : MonoBehaviour
         if (GameData.currentBiome.biomeLocation == Struts.Biomes.Jungle)
         {
             // In the Jungle, a failed roll leaves the emitters and loop as they were.
-            if (ResourceManager.rand.NextDouble() > ChanceOfRainPercent)
+            if (ResourceManager.rand.NextDouble() < ChanceOfRainPercent)
             {
                 pRain.emit = true;
                 pSplash.emit = true;

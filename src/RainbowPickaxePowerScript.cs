@@ -58,6 +58,8 @@ public class RainbowPickaxePowerScript : MonoBehaviour
 			StartCoroutine(startEffect());
 			return;
 		}
+		// A delayed start still waiting is dropped, so it cannot restart the effect after this.
+		StopAllCoroutines();
 		shouldCycleEffect = false;
 		// Any state other than Active stops the sweep and snaps back to the position captured in
 		// Start.

@@ -47,8 +47,9 @@ public class TNTBlock : MonoBehaviour
         if (!hasExploded)
         {
             // The spin is re-rolled per throw in OnEnable and applied every frame until the
-            // explosion.
-            BlockRigidbody.AddTorque(randomRotation);
+            // explosion, scaled by the frame's share of a physics step so the spin does not
+            // depend on the frame rate.
+            BlockRigidbody.AddTorque(randomRotation * (Time.deltaTime / Time.fixedDeltaTime));
         }
     }
 
