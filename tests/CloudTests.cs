@@ -13,12 +13,6 @@ public class CloudTests
 {
 	static long InDays(double days) { return Fentetix.Common.ToUnixTime(DateTime.UtcNow.AddDays(days)); }
 
-	/// <summary>Frames until the condition holds (work on the game's worker threads takes real time).</summary>
-	static void Until(Func<bool> done, int tries = 500)
-	{
-		for (int i = 0; i < tries && !done(); i++) { System.Threading.Thread.Sleep(20); Game.Run(0.1f); }
-	}
-
 	/// <summary>Quick taps on the block until some blocks are broken (within 30 s, before a mob may come).</summary>
 	static void MineBlocks(int blocks)
 	{
@@ -126,7 +120,7 @@ public class CloudTests
 		{
 			Game.Start();
 			Game.Tap("Hide Test");
-			Until(() => File.Exists(Path.Combine(GameData.StoragePath, "gb.json")));
+			Game.Until(() => File.Exists(Path.Combine(GameData.StoragePath, "gb.json")));
 			Assert.Equal(80, GameBalance.gameBalance.LargeChestCost);
 			Game.Tap("Chests");
 			Assert.NotNull(Game.Find("80", "Label"));
@@ -144,7 +138,7 @@ public class CloudTests
 			PlayFabStandIn.GameBalance = null;
 			GameBalance.gameBalance = new GameBalance();
 			Game.Start(Game.DataDir);
-			Until(() => GameBalance.gameBalance.LargeChestCost == 80);
+			Game.Until(() => GameBalance.gameBalance.LargeChestCost == 80);
 			Assert.Equal(80, GameBalance.gameBalance.LargeChestCost);
 		}
 		finally
@@ -191,7 +185,7 @@ public class CloudTests
 		Game.Run(1);
 		Assert.Contains(Application.Calls, c => c.Contains("var kongregateObject = 'KongregateAPI'") && c.Contains("initAPI(kongregateObject, 'OnKongregateAPILoaded')"));
 		portal.SendMessage("OnKongregateAPILoaded", "4242|miner|token"); // the page's answers come back as messages
-		Until(() => Application.Calls.Exists(c => c.StartsWith("ExternalEval kongregate.stats.submit('total_pps'"))); // sent once the load it starts is done
+		Game.Until(() => Application.Calls.Exists(c => c.StartsWith("ExternalEval kongregate.stats.submit('total_pps'"))); // sent once the load it starts is done
 		Assert.Contains("ExternalEval kongregate.stats.submit('initialized', 1)", Application.Calls);
 		Assert.Contains(Application.Calls, c => c.StartsWith("ExternalEval kongregate.stats.submit('total_pps'"));
 
@@ -232,7 +226,7 @@ public class CloudTests
 		Directory.CreateDirectory(dir);
 		File.WriteAllText(Path.Combine(dir, "gb.json"), tampered);
 		Game.Start(dir);
-		Until(() => false, 30);
+		Game.Until(() => false, 30);
 		Assert.Equal(100, GameBalance.gameBalance.LargeChestCost);
 		Assert.Equal(tampered, File.ReadAllText(Path.Combine(dir, "gb.json")));
 	}

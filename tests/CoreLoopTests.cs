@@ -135,7 +135,7 @@ public class CoreLoopTests
 		Assert.True(health < block.BlockBaseHealth);
 		// the idle miners' blocks are counted on a worker thread, beside the block on screen
 		Game.Away(1000);
-		for (int i = 0; i < 500 && Game.Find("Counting blocks...", "Label") != null; i++) { Thread.Sleep(20); Game.Run(0.1f); }
+		Game.Until(() => Game.Find("Counting blocks...", "Label") == null);
 		Assert.Null(Game.Find("Counting blocks...", "Label"));
 		Assert.Same(block, GameData.currentBiome.currentBlock);
 		Assert.True(block.BlockCurrentHealth <= health, block.BlockCurrentHealth + " > " + health);

@@ -46,10 +46,16 @@ static class Game
 		for (int i = 0; i < GameData.tutorialStates.Length; i++) GameData.tutorialStates[i] = true;   // resetData leaves these
 		GameData.AchievementPopUpReply = false; Achievements.AState = Achievements.AchievementState.NotLoaded;
 		Run(3);
-		for (int i = 0; i < 500 && !GameData.loadSucceeded; i++) { Thread.Sleep(20); Run(0.1f); }
+		Until(() => GameData.loadSucceeded);
 	}
 
 	public static void Run(float seconds) { EngineHost.Run(seconds); }
+
+	/// <summary>Frames until the condition holds (work on the game's worker threads takes real time).</summary>
+	public static void Until(Func<bool> done, int tries = 500)
+	{
+		for (int i = 0; i < tries && !done(); i++) { Thread.Sleep(20); Run(0.1f); }
+	}
 
 	/// <summary>The app goes to the background for that many seconds (the game's clock jumps ahead), comes back, then 2 s of frames;
 	/// returns the real seconds that took, which the game's clock counts as time away too.</summary>
