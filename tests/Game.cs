@@ -45,6 +45,8 @@ static class Game
 		GameData.resetData();
 		for (int i = 0; i < GameData.tutorialStates.Length; i++) GameData.tutorialStates[i] = true;   // resetData leaves these
 		GameData.AchievementPopUpReply = false; Achievements.AState = Achievements.AchievementState.NotLoaded;
+		// A notice the last run earned but did not show yet went with its process.
+		((System.Collections.IList)typeof(Achievements).GetField("unshown", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		Run(3);
 		Until(() => GameData.loadSucceeded);
 	}
