@@ -21,11 +21,11 @@ public class TNTBlock : MonoBehaviour
     private bool hasExploded;
     private ParticleSystem explodeEffect;
     private Renderer sparksEffect;
-    private Quaternion initialPosition;
+    private Quaternion initialRotation;
 
     private void Awake()
     {
-        initialPosition = this.transform.rotation;
+        initialRotation = this.transform.rotation;
         BlockRigidbody = GetComponent<Rigidbody>();
 
         foreach (Transform child in this.transform)
@@ -76,7 +76,7 @@ public class TNTBlock : MonoBehaviour
 
     void ResetRotationAndVelocity()
     {
-        this.transform.rotation = initialPosition;
+        this.transform.rotation = initialRotation;
 
         BlockRigidbody.velocity = Vector3.zero;
         BlockRigidbody.isKinematic = true;
@@ -106,7 +106,7 @@ public class TNTBlock : MonoBehaviour
         var newXPosition = 2.689f * randomNumber;
         var newZForce = this.xForce * randomNumber;
         this.transform.position = new Vector3(newXPosition, -2.43f, -5.117f);
-        this.transform.rotation = this.initialPosition;
+        this.transform.rotation = this.initialRotation;
 
         BlockRigidbody.AddForce(new Vector3(newZForce, this.yForce, this.zForce));
 
