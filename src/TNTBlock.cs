@@ -101,14 +101,14 @@ public class TNTBlock : MonoBehaviour
         this.hasExploded = false;
         // One ±1 roll mirrors both the start x and the sideways force. For example, −1 gives x =
         // −2.689 and force x = −xForce.
-        var randomNumber = CalculateRandomDirection();
+        var randomDirection = CalculateRandomDirection();
 
-        var newXPosition = 2.689f * randomNumber;
-        var newZForce = this.xForce * randomNumber;
+        var newXPosition = 2.689f * randomDirection;
+        var newXForce = this.xForce * randomDirection;
         this.transform.position = new Vector3(newXPosition, -2.43f, -5.117f);
         this.transform.rotation = this.initialRotation;
 
-        BlockRigidbody.AddForce(new Vector3(newZForce, this.yForce, this.zForce));
+        BlockRigidbody.AddForce(new Vector3(newXForce, this.yForce, this.zForce));
 
         sparksEffect.enabled = true;
     }
