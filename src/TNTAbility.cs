@@ -66,14 +66,14 @@ public class TNTAbility : Ability
         bool activated = base.ActivateAbility();
         if (activated)
         {
-            remainingTNTBlocks = SetAmountOfTNTThrows();
+            remainingTNTBlocks = GetAmountOfTNTThrows();
             InstantiateTNTCount();
             GameData.AbilityTNTUsageCounter++;
         }
         return activated;
     }
 
-    private int SetAmountOfTNTThrows()
+    private int GetAmountOfTNTThrows()
     {
         return PlayerController.TNT.Level;
     }
