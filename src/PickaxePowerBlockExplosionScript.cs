@@ -37,14 +37,14 @@ public class PickaxePowerBlockExplosionScript : MonoBehaviour
         // Blocks are hit at 40 per second after the delay, e.g. 20 blocks take half a second.
         yield return new WaitForSeconds(secondsToWaitBeforeExplosion);
 
-        int logCounter = 0;
-        while (logCounter < BlocksToExplode)
+        int blocksExploded = 0;
+        while (blocksExploded < BlocksToExplode)
         {
             ResourceManager.BlockLevelManager.blockLevelHit(-1, false);
 
             yield return new WaitForSeconds((1f / 40f));
 
-            logCounter++;
+            blocksExploded++;
         }
     }
 }
