@@ -91,7 +91,7 @@ public class RainbowPickaxePowerScript : MonoBehaviour
 			{
 				sign = -1;
 			}
-			postitionEffect.x += Time.deltaTime * (float)sign * rate;
+			postitionEffect.x += Time.deltaTime * sign * rate;
 			base.transform.localPosition = postitionEffect;
 		}
 	}
