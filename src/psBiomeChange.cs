@@ -76,7 +76,7 @@ public class psBiomeChange : MonoBehaviour {
                 // nulled and not played.
                 biomePS = null;
 
-                GameObject mesaPart = Instantiate(Resources.Load("Prefabs/Biomes/MesaBiomeEffect")) as GameObject;
+                Instantiate(Resources.Load("Prefabs/Biomes/MesaBiomeEffect"));
                 // Mesa and Moon wait extra (0.5s and 1.75s) for their effects before the shared
                 // 0.5s wait.
                 yield return new WaitForSeconds(0.5f);
@@ -99,7 +99,7 @@ public class psBiomeChange : MonoBehaviour {
             case Struts.Biomes.Moon:
                 biomePS = null;
 
-                GameObject moonPart = Instantiate(Resources.Load("Prefabs/Biomes/MoonBiomeEffect")) as GameObject;
+                Instantiate(Resources.Load("Prefabs/Biomes/MoonBiomeEffect"));
                 yield return new WaitForSeconds(1.75f);
                 break;
 
