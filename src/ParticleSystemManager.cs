@@ -38,7 +38,7 @@ public class ParticleSystemManager : MonoBehaviour {
             GameData.CurrentBiomeGravity = 2.45f;
         } else {
             // Earth classic
-            GameData.CurrentBiomeGravity = 9.8f;
+            GameData.CurrentBiomeGravity = GameData.GRAVITY_CONSTANT;
         }
 
         GameData.UpdateGravity();

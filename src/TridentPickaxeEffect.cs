@@ -36,7 +36,7 @@ public class TridentPickaxeEffect : MonoBehaviour
 		}
 		else
 		{
-			GameData.CurrentPickaxeGravity = 9.8f;
+			GameData.CurrentPickaxeGravity = GameData.GRAVITY_CONSTANT;
 		}
 		GameData.UpdateGravity();
 	}
