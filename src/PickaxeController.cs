@@ -1166,8 +1166,8 @@ public static class PickaxeController
 
     public static int GetBlockCost(Pickaxe pick)
     {
-        // Enum value 0 at level 1 costs a single block, whatever its balance cost is.
-        if ((int)pick == 0 && GetLevel(pick) == 1)
+        // Wood at level 1 costs a single block, whatever its balance cost is.
+        if (pick == Pickaxe.Wood && GetLevel(pick) == 1)
         {
             return 1;
         }
