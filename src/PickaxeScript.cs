@@ -84,7 +84,7 @@ public class PickaxeScript : MonoBehaviour
         }
         else
         {
-            GameData.CurrentPickaxeGravity = 9.8f;
+            GameData.CurrentPickaxeGravity = GameData.GRAVITY_CONSTANT;
         }
         GameData.UpdateGravity();
 
