@@ -19,8 +19,7 @@ public class PickaxeScript : MonoBehaviour
     /// </summary>
     private const int PickSpeedLimit = 150;
     /// <summary>
-    /// Tilt limit in degrees. rotateOnly repeats it as the literal -45 for the negative side, so
-    /// change both together.
+    /// Tilt limit in degrees.
     /// </summary>
     private const float swingSpan = 45.0f;
     private const double CREEP_PICKAXE_CHANCE = 0.2;
@@ -354,13 +353,13 @@ public class PickaxeScript : MonoBehaviour
         }
         else
         {
-            if ((currentRotation.z - (-45)) <= increment)
+            if ((currentRotation.z - (-swingSpan)) <= increment)
             {
-                UpdateRotation(0, 0, -45);
+                UpdateRotation(0, 0, -swingSpan);
             }
             else
             {
-                UpdateRotation(0, 0, System.Math.Max(currentRotation.z - increment, -45));
+                UpdateRotation(0, 0, System.Math.Max(currentRotation.z - increment, -swingSpan));
             }
         }
     }
