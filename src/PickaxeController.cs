@@ -172,7 +172,7 @@ public static class PickaxeController
     public static readonly float pickaxeGlowMaxAlpha = 0.5f;
     public static readonly float pickaxeGlowAniDuration = 1.5f;
 
-    private static Dictionary<Pickaxe, PickaxeBlueprint> pLevels = new Dictionary<Pickaxe, PickaxeBlueprint>();
+    private static Dictionary<Pickaxe, PickaxeBlueprint> pickaxeBlueprints = new Dictionary<Pickaxe, PickaxeBlueprint>();
 
     /// <summary>
     /// A vanity pickaxe may only be upgraded if its next level would borrow a higher strength rank
@@ -853,9 +853,9 @@ public static class PickaxeController
             }
         }
 
-        // Assigned before the name scan, because CalcLongestPickaxeNames reads pLevels rather than
-        // d.
-        pLevels = d;
+        // Assigned before the name scan, because CalcLongestPickaxeNames reads pickaxeBlueprints
+        // rather than d.
+        pickaxeBlueprints = d;
         CalcLongestPickaxeNames();
     }
 
@@ -893,17 +893,17 @@ public static class PickaxeController
 
     public static float GetCritPicksBonus(Pickaxe pick)
     {
-        return pLevels[pick].critPicksBonusMultipler;
+        return pickaxeBlueprints[pick].critPicksBonusMultipler;
     }
 
     public static double GetCritDamageBonus(Pickaxe pick)
     {
-        return pLevels[pick].critDamageBonusMultipler;
+        return pickaxeBlueprints[pick].critDamageBonusMultipler;
     }
 
     public static int GetPickMult(Pickaxe pick)
     {
-        return pLevels[pick].pickMultiplier;
+        return pickaxeBlueprints[pick].pickMultiplier;
     }
 
     public static int GetStrRank(Pickaxe pick)
@@ -913,12 +913,12 @@ public static class PickaxeController
 
     public static Struts.Biomes GetBiomeAffinity(Pickaxe pick)
     {
-        return pLevels[pick].biomeAffinity;
+        return pickaxeBlueprints[pick].biomeAffinity;
     }
 
     public static Struts.SpecialEvent GetSeason(Pickaxe pick)
     {
-        return pLevels[pick].season;
+        return pickaxeBlueprints[pick].season;
     }
 
     public static Pickaxe GetBestPickaxe()
@@ -935,12 +935,12 @@ public static class PickaxeController
     {
         // Vanity damage is the damage of the borrowed pickaxe at the borrowed level, not of the
         // vanity pickaxe itself.
-        if (pLevels[pick].isVanity)
+        if (pickaxeBlueprints[pick].isVanity)
         {
             Pickaxe p = _getVanityStatsPickaxeForLevel(ref level);
             return _getDamage(p, level);
         }
-        return pLevels[pick].baseDamage * _getDamageDecay(pick, level);
+        return pickaxeBlueprints[pick].baseDamage * _getDamageDecay(pick, level);
     }
     /// <summary>
     /// The multiplier is 1 when the pickaxe's level is above the current prestige level. Otherwise
@@ -960,7 +960,7 @@ public static class PickaxeController
     private static float _getCritChance(Pickaxe pick, int level)
     {
         // Vanity crit chance is likewise taken from the borrowed pickaxe and level.
-        if (pLevels[pick].isVanity)
+        if (pickaxeBlueprints[pick].isVanity)
         {
             Pickaxe p = _getVanityStatsPickaxeForLevel(ref level);
             return _getCritChance(p, level);
@@ -974,8 +974,8 @@ public static class PickaxeController
             count = level >= critLevelMap[i] ? i : count;
         }
 
-        float bonus = pLevels[pick].critChanceScalar * count;
-        return pLevels[pick].critChance + bonus;
+        float bonus = pickaxeBlueprints[pick].critChanceScalar * count;
+        return pickaxeBlueprints[pick].critChance + bonus;
     }
 
     /// <summary>
@@ -993,7 +993,7 @@ public static class PickaxeController
         // Each level above 1 adds the top-rank pickaxe's level-1 rank to the pickaxe's own rank.
         // With Alien at rank 22, Iron (rank 7) at level 3 gives 2 * 22 + 7 = 51. This keeps any
         // higher-level pickaxe ahead of every lower-level one.
-        return level > 1 ? ((level - 1) * _getStrRank(pickaxeStrTopRank, 1) + pLevels[pick].strRank) : pLevels[pick].strRank;
+        return level > 1 ? ((level - 1) * _getStrRank(pickaxeStrTopRank, 1) + pickaxeBlueprints[pick].strRank) : pickaxeBlueprints[pick].strRank;
     }
 
     /// <summary>
@@ -1009,7 +1009,7 @@ public static class PickaxeController
         int sr = 0;
         for (int i = level; i > 0; i--)
         {
-            foreach (Pickaxe k in pLevels.Keys)
+            foreach (Pickaxe k in pickaxeBlueprints.Keys)
             {
                 // Ties keep the first key found in dictionary order, because the comparison is
                 // strict.
@@ -1044,7 +1044,7 @@ public static class PickaxeController
             {
                 Pickaxe k = (Pickaxe)i;
                 // A strict comparison, so on equal rank the lower enum index wins.
-                if (!pLevels[k].isVanity && GetStrRank(k) > sr)
+                if (!pickaxeBlueprints[k].isVanity && GetStrRank(k) > sr)
                 {
                     sr = GetStrRank(k);
                     p = k;
@@ -1098,40 +1098,40 @@ public static class PickaxeController
     /* Get unlockables levels */
     public static bool isSeasonal(Pickaxe pick)
     {
-        return pLevels[pick].seasonal;
+        return pickaxeBlueprints[pick].seasonal;
     }
 
     public static bool isVanity(Pickaxe pick)
     {
-        return pLevels[pick].isVanity;
+        return pickaxeBlueprints[pick].isVanity;
     }
 
     private static bool HasSpecialTexture(Pickaxe pick)
     {
-        return pLevels[pick].specialTexture;
+        return pickaxeBlueprints[pick].specialTexture;
     }
 
     private static bool HasSpecialGlowTexture(Pickaxe pick)
     {
-        return pLevels[pick].specialGlowTexture;
+        return pickaxeBlueprints[pick].specialGlowTexture;
     }
 
     /* Upgrade levels */
     public static bool IsAnUpgradablePickaxe(Pickaxe pick)
     {
-        return pLevels[pick].maxLevel > 1;
+        return pickaxeBlueprints[pick].maxLevel > 1;
     }
 
     public static bool IsUpgradableNow(Pickaxe pick)
     {
         // Needs the pickaxe unlocked, below maxLevel, and not already above the prestige level. A
         // pickaxe can therefore reach at most prestige + 1.
-        return IsUnlocked(pick) && GetLevel(pick) < pLevels[pick].maxLevel && PrestigeController.Level >= GetLevel(pick) && VanityPickUpgradeCheck(pick);
+        return IsUnlocked(pick) && GetLevel(pick) < pickaxeBlueprints[pick].maxLevel && PrestigeController.Level >= GetLevel(pick) && VanityPickUpgradeCheck(pick);
     }
 
     public static bool IsMaxLevel(Pickaxe pick)
     {
-        return IsUnlocked(pick) && GetLevel(pick) == pLevels[pick].maxLevel;
+        return IsUnlocked(pick) && GetLevel(pick) == pickaxeBlueprints[pick].maxLevel;
     }
 
     public static void UpgradePickaxe(Pickaxe pick, bool updateTextureNow = false)
@@ -1156,12 +1156,12 @@ public static class PickaxeController
     /* Unlock methods */
     public static bool IsPurchasable(Pickaxe pick)
     {
-        return pLevels[pick].purchasable;
+        return pickaxeBlueprints[pick].purchasable;
     }
 
     public static BlockIndex GetPurchaseBlock(Pickaxe pick)
     {
-        return pLevels[pick].currencyBlock;
+        return pickaxeBlueprints[pick].currencyBlock;
     }
 
     public static int GetBlockCost(Pickaxe pick)
@@ -1171,13 +1171,13 @@ public static class PickaxeController
         {
             return 1;
         }
-        return pLevels[pick].blockCost;
+        return pickaxeBlueprints[pick].blockCost;
     }
 
     public static List<Pickaxe> GetDropables()
     {
         List<Pickaxe> l = new List<Pickaxe>();
-        foreach (PickaxeBlueprint pb in pLevels.Values)
+        foreach (PickaxeBlueprint pb in pickaxeBlueprints.Values)
         {
             // Only locked pickaxes are offered, so an owned pickaxe never drops again.
             if (pb.dropable && IsLocked(pb.pickaxe))
@@ -1190,7 +1190,7 @@ public static class PickaxeController
     public static List<Pickaxe> GetUpgradables()
     {
         List<Pickaxe> l = new List<Pickaxe>();
-        foreach (PickaxeBlueprint pb in pLevels.Values)
+        foreach (PickaxeBlueprint pb in pickaxeBlueprints.Values)
         {
             if (IsUpgradableNow(pb.pickaxe))
                 l.Add(pb.pickaxe);
@@ -1201,7 +1201,7 @@ public static class PickaxeController
     // Other get queries
     public static bool HasUnlockedADropablePickaxe()
     {
-        foreach (PickaxeBlueprint pb in pLevels.Values)
+        foreach (PickaxeBlueprint pb in pickaxeBlueprints.Values)
         {
             if (pb.dropable && IsUnlocked(pb.pickaxe))
                 return true;
@@ -1211,22 +1211,22 @@ public static class PickaxeController
 
     public static string GetName(Pickaxe pick)
     {
-        return pLevels[pick].name;
+        return pickaxeBlueprints[pick].name;
     }
 
     public static string GetFlavorText(Pickaxe pick)
     {
-        return pLevels[pick].description;
+        return pickaxeBlueprints[pick].description;
     }
 
     public static string GetPassivePowerText(Pickaxe pick)
     {
-        return pLevels[pick].passivePowerText;
+        return pickaxeBlueprints[pick].passivePowerText;
     }
 
     public static string GetPickaxePowerText(Pickaxe pick)
     {
-        return pLevels[pick].powerDescription;
+        return pickaxeBlueprints[pick].powerDescription;
     }
 
     public static string GetVanityInfo(Pickaxe pick)
@@ -1240,12 +1240,12 @@ public static class PickaxeController
 
     public static string GetLockedInfo(Pickaxe pick)
     {
-        return pLevels[pick].lockedInfo;
+        return pickaxeBlueprints[pick].lockedInfo;
     }
 
     public static string GetDesignerName(Pickaxe pick)
     {
-        return pLevels[pick].designerName;
+        return pickaxeBlueprints[pick].designerName;
     }
 
     public static void GetStrAndCritStrings(Pickaxe pick, out string Str, out string Crit)
@@ -1290,7 +1290,7 @@ public static class PickaxeController
 
     public static bool GetLongNameStatus(Pickaxe pick)
     {
-        return pLevels[pick].longName;
+        return pickaxeBlueprints[pick].longName;
     }
 
     /// <summary>
@@ -1317,16 +1317,16 @@ public static class PickaxeController
     private static void CalcLongestPickaxeNames()
     {
         int normSize = 0, longSize = 0;
-        foreach (Pickaxe pick in pLevels.Keys)
+        foreach (Pickaxe pick in pickaxeBlueprints.Keys)
         {
-            if (pLevels[pick].longName && pLevels[pick].name.Length > longSize)
+            if (pickaxeBlueprints[pick].longName && pickaxeBlueprints[pick].name.Length > longSize)
             {
-                longSize = pLevels[pick].name.Length;
+                longSize = pickaxeBlueprints[pick].name.Length;
                 longestLongPickName = pick;
             }
-            else if (!pLevels[pick].longName && pLevels[pick].name.Length > normSize)
+            else if (!pickaxeBlueprints[pick].longName && pickaxeBlueprints[pick].name.Length > normSize)
             {
-                normSize = pLevels[pick].name.Length;
+                normSize = pickaxeBlueprints[pick].name.Length;
                 longestNormPickName = pick;
             }
         }
@@ -1383,7 +1383,7 @@ public static class PickaxeController
     private static Texture2D GetImage(Pickaxe pick, int? level = null, bool gui = true)
     {
         level = level != null ? level : GetLevel(pick);
-        if (level == 0 || level > pLevels[pick].maxLevel)
+        if (level == 0 || level > pickaxeBlueprints[pick].maxLevel)
         {
             level = 1;
         }
@@ -1440,7 +1440,7 @@ public static class PickaxeController
     /// </summary>
     private static Texture2D _getGlowTexture(Pickaxe pick, int level)
     {
-        if (level == 0 || level > pLevels[pick].maxLevel)
+        if (level == 0 || level > pickaxeBlueprints[pick].maxLevel)
         {
             level = 1;
         }
@@ -1483,7 +1483,7 @@ public static class PickaxeController
     public static Texture2D GetPowIcon(Pickaxe pick, bool outline = false)
     {
         // Cached by full path, so the outline and plain icons are stored separately.
-        string path = powIconImgPath + pLevels[pick].powIconPath + (outline ? "_outline" : string.Empty);
+        string path = powIconImgPath + pickaxeBlueprints[pick].powIconPath + (outline ? "_outline" : string.Empty);
         
         if (PickaxePowTextures.ContainsKey(path))
         {
@@ -1523,8 +1523,8 @@ public static class PickaxeController
     /// </summary>
     public static void UpdateSeasonalPickaxeInfo()
     {
-        pLevels[Pickaxe.Candy].lockedInfo = GameData.ACTIVE_SEASON == Struts.SpecialEvent.Winter || GameData.ACTIVE_SEASON == Struts.SpecialEvent.NewYear ? "Can be unlocked\nin the Store\n\nAlso found in chests" : "Seasonal Pickaxe\nonly available in Winter";
-        pLevels[Pickaxe.Firework].lockedInfo = GameData.ACTIVE_SEASON == Struts.SpecialEvent.NewYear ? "Can be found in chests" : "Seasonal Pickaxe\nonly available during New Years";
-        pLevels[Pickaxe.Pumpkin].powerDescription = "- Spooky Flame -\nBreak blocks with one strike" + (GameData.ACTIVE_SEASON == Struts.SpecialEvent.Halloween ? "\nand collect Spooky Candy" : string.Empty);
+        pickaxeBlueprints[Pickaxe.Candy].lockedInfo = GameData.ACTIVE_SEASON == Struts.SpecialEvent.Winter || GameData.ACTIVE_SEASON == Struts.SpecialEvent.NewYear ? "Can be unlocked\nin the Store\n\nAlso found in chests" : "Seasonal Pickaxe\nonly available in Winter";
+        pickaxeBlueprints[Pickaxe.Firework].lockedInfo = GameData.ACTIVE_SEASON == Struts.SpecialEvent.NewYear ? "Can be found in chests" : "Seasonal Pickaxe\nonly available during New Years";
+        pickaxeBlueprints[Pickaxe.Pumpkin].powerDescription = "- Spooky Flame -\nBreak blocks with one strike" + (GameData.ACTIVE_SEASON == Struts.SpecialEvent.Halloween ? "\nand collect Spooky Candy" : string.Empty);
     }
 }
