@@ -25,8 +25,6 @@ public class NotifPermPopup : PopupView
 	GUIStyle messageStyle;
 	GUIStyle noteStyle;
 
-	Texture2D white65;
-	Texture2D black95;
 	Texture2D btnTex;
 	Texture2D blueBtnTex;
 

@@ -40,7 +40,6 @@ public class RatePopup : PopupView
     private string starRateText;
     private string submitString;
     private string yesString;
-    private string notNowString;
     private string noString;
     private string neverString;
 
