@@ -156,7 +156,7 @@ public class StatisticsScrollView : GUITouchScrollView {
 
         Rect row = new Rect(0, 0, rowSize.x, rowSize.y);
         Rect title = new Rect(rTitleContainer);
-        Rect price = new Rect(rValueContainer);
+        Rect value = new Rect(rValueContainer);
 
         // Guards against a NaN offset reaching BeginScrollView, which would break every row
         // position.
@@ -178,12 +178,12 @@ public class StatisticsScrollView : GUITouchScrollView {
             if (row.yMax >= scrollPosition.y && row.yMin <= scrollPosition.y + rScrollFrame.height)
             {
                 GUI.Label(title, Stats[rowsToUpdate[i]].Title, TitleText);
-                GUI.Label(price, Stats[rowsToUpdate[i]].Value, ValueText);
+                GUI.Label(value, Stats[rowsToUpdate[i]].Value, ValueText);
             }
 
             row.y += rowSize.y;
             title.y += rowSize.y;
-            price.y += rowSize.y;
+            value.y += rowSize.y;
         }
 
         GUI.EndScrollView();
@@ -396,8 +396,7 @@ public class StatisticsScrollView : GUITouchScrollView {
         }
 
         TimeSpan t = TimeSpan.FromSeconds(PickaxePowerController.CurrentCooldown);
-        string answer = string.Format("{0:0}m:{1:D2}s", t.Minutes, t.Seconds);
-        return answer;
+        return string.Format("{0:0}m:{1:D2}s", t.Minutes, t.Seconds);
     }
 
     private List<int> getActiveRows(List<StatLine> listVar)
