@@ -366,7 +366,6 @@ public class mainGUI : MonoBehaviour
         returnToDefaultGUI();
         activeMenu = menu;
 
-        int rowHeight;
         switch (menu)
         {
             case Menu.Inventory:
@@ -378,8 +377,7 @@ public class mainGUI : MonoBehaviour
                 chestStoreView.updateData();
                 break;
             case Menu.GearStore:
-                rowHeight = (int)(viewRect.height * 0.15f);
-                if (gearStoreView == null) { gearStoreView = new GearStoreScrollView(viewRect, rowHeight); }
+                if (gearStoreView == null) { gearStoreView = new GearStoreScrollView(viewRect, (int)(viewRect.height * 0.15f)); }
                 OpenView(gearStoreView);
                 break;
             case Menu.RunicStore:
