@@ -119,10 +119,6 @@ public class TutorialController : MonoBehaviour
         lockedTutorial = null;
     }
 
-    /// <summary>
-    /// The main screen button that leads to a step; null for steps without one.
-    /// </summary>
-
     private static BreadcrumbGUI.SpecialCrumbs[] SpecialCrumbsOf(Struts.TutorialType type)
     {
         switch (type)
@@ -134,6 +130,10 @@ public class TutorialController : MonoBehaviour
             default: return new BreadcrumbGUI.SpecialCrumbs[0];
         }
     }
+
+    /// <summary>
+    /// The main screen button that leads to a step; null for steps without one.
+    /// </summary>
     private Rect? CrumbLocation(Struts.TutorialType type)
     {
         switch (type)
