@@ -121,7 +121,7 @@ public class BiomePopup : PopupView
 		blockTex = ResourceManager.GetBlockInventoryTexture(iCost.currencyBlock);
 		float bckgrndHeight = mainGUI.MainGUIArea.height * 0.35f;
 		Vector2 bckgrndSize = new Vector2(mainGUI.MainGUIArea.width * 0.8f,bckgrndHeight);
-		backgroundRect = new LTRect(((float) Screen.width - bckgrndSize.x) * 0.5f,((float) mainGUI.MainGUIArea.height - bckgrndSize.y) * 0.5f,bckgrndSize.x, bckgrndSize.y,0);
+		backgroundRect = new LTRect((Screen.width - bckgrndSize.x) * 0.5f,(mainGUI.MainGUIArea.height - bckgrndSize.y) * 0.5f,bckgrndSize.x, bckgrndSize.y,0);
 		float paddingY = backgroundRect.height * 0.05f;
 		titleRect = new LTRect( backgroundRect.x + paddingY, backgroundRect.y + paddingY, backgroundRect.width - (paddingY * 2f),backgroundRect.height * 0.15f,0);
 		float widthUnlock = backgroundRect.width * 0.45f;
@@ -230,7 +230,7 @@ public class BiomePopup : PopupView
 			popUpComplete = true;
 
 		GUI.DrawTexture(backgroundRect.rect,ResourceManager.black95Pixel);
-		GUI.Box (backgroundRect.rect, GUIContent.none, (GUIStyle)ResourceManager.whiteBorder80);
+		GUI.Box (backgroundRect.rect, GUIContent.none, ResourceManager.whiteBorder80);
 		GUI.Label (titleRect.rect, title, titleStyle);
 		GUI.DrawTexture(unlockButton.rect,buttonTex);
 		GUI.DrawTexture(unlockBlock.rect,blockTex);

@@ -99,7 +99,7 @@ public class DeviceSyncPopup : PopupView
 //DEBUG END
 
 		GUI.DrawTexture(backgroundRect.rect,ResourceManager.black95Pixel);
-		GUI.Box (backgroundRect.rect, GUIContent.none, (GUIStyle)ResourceManager.whiteBorder80);
+		GUI.Box (backgroundRect.rect, GUIContent.none, ResourceManager.whiteBorder80);
 		GUI.Label(titleRect.rect,title,titleStyle);
 		GUI.Label(subTitleRect.rect,subTitle,subTitleStyle);
 		GUI.Label(messageRect.rect,message,messageStyle);

@@ -102,7 +102,7 @@ public class CloudRecovPopup : PopupView
 	public override void DrawView()
 	{
 		GUI.DrawTexture(backgroundRect.rect,ResourceManager.black95Pixel);
-		GUI.Box (backgroundRect.rect, GUIContent.none, (GUIStyle)ResourceManager.whiteBorder80);
+		GUI.Box (backgroundRect.rect, GUIContent.none, ResourceManager.whiteBorder80);
 		GUI.Label(titleRect.rect,title,titleStyle);
 		GUI.Label(messageRect.rect,message,messageStyle);
 		
