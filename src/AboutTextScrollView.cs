@@ -87,7 +87,7 @@ public class AboutTextScrollView : GUITouchScrollView
     // below.
     scrollMax = (numRows * rowSize.y) - (listSize.y);
 
-    scrollThumbEnabled = rList.height > listSize.y ? true : false;
+    scrollThumbEnabled = rList.height > listSize.y;
 
     desktopScrollBarRect = new Rect(rScrollFrame.xMax, rScrollFrame.y, scrollThumbTexture.width, rScrollFrame.height);
   }
