@@ -293,7 +293,7 @@ public class DailyRewardsGUI : MonoBehaviour {
         if (hoursRemaining == 0)
             showReset = false;
         
-        rTimerImgL = new LTRect(rBtn.x + rBtn.width * 0.1f, rBtn.rect.yMax + rBtn.height * gemUpdateInterval, rBtn.height * 0.5f, rBtn.height * 0.5f, 0);
+        rTimerImgL = new LTRect(rBtn.x + rBtn.width * 0.1f, rBtn.rect.yMax + rBtn.height * 0.25f, rBtn.height * 0.5f, rBtn.height * 0.5f, 0);
         rTimer = new LTRect(rTimerImgL.rect.xMax + rTimerImgL.width * 0.5f, rBtn.rect.yMax, rBtn.width * 0.9f - rTimerImgL.height - rTimerImgL.width * 0.5f, rBtn.height, 0);
 
         // Update background rect
@@ -522,11 +522,11 @@ public class DailyRewardsGUI : MonoBehaviour {
         // Days
         float delayToUse = 0.1f;
         for (int i = 0; i < dayBoxes.Length; i++) {
-            LeanTween.alpha(dayBoxes[i].fullBox, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].dayTextRect, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].rewardImgRect, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].rewardCountRect, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].rewardCountRect_b, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].fullBox, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].dayTextRect, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].rewardImgRect, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].rewardCountRect, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].rewardCountRect_b, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
         }
         if (rewardIndex != null)
         {
