@@ -77,8 +77,8 @@ public class DailyRewardsGUI : MonoBehaviour {
         {
             DateTime pfDt = pfUnixTime.FromUnixTime();
             pfUnix = pfUnixTime;
-			long unixDeltaTemp = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
-			initalLocalUnixDelta = Math.Abs (unixDeltaTemp - pfUnix.Value);
+			long localUnixTime = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
+			initalLocalUnixDelta = Math.Abs (localUnixTime - pfUnix.Value);
 
             // Fail-safe to not show window if time manipulation occurred to skip it
             if (pfDt.DayOfYear == GameData.lastDailyDayRewarded)
@@ -118,8 +118,8 @@ public class DailyRewardsGUI : MonoBehaviour {
 
             if (fromUI) {
 				// Need to get a good delta from the last time PlayFab was checked to last time ShowDailyReward was checked.
-				long unixDeltaTemp = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
-				long unixDelta = Math.Abs( unixDeltaTemp - pfUnix.Value );
+				long localUnixTime = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
+				long unixDelta = Math.Abs( localUnixTime - pfUnix.Value );
 
 				// Drift is the change in the local-minus-server gap since the first call, so time
 				// that passed locally is added to the server stamp; the absolute value makes the
