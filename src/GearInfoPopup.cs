@@ -69,7 +69,7 @@ public class GearInfoPopup : PopupView
 				imgLabl = "Level " + lvlB;
 			}
 			// This biome item shows an unknown rate instead of a computed one.
-			if (gearInfo.itemIndex == 38)
+			if (gearInfo.itemIndex == (int)Struts.BiomeItem.AsteroidKey)
 			{
 				ppsLabel = "???";
 			}
@@ -104,7 +104,7 @@ public class GearInfoPopup : PopupView
 		case Struts.ItemType.SeasonalTreasure:
 			label = Translation.GetLocString((Struts.SeasonalTreasure)gearInfo.itemIndex);
 			// This seasonal treasure has a fixed description in place of a rate.
-			if (gearInfo.itemIndex == 3)
+			if (gearInfo.itemIndex == (int)Struts.SeasonalTreasure.GingerBreadMan)
 			{
 				ppsLabel = "Empowers the Candy Pickaxe with Discovery";
 				break;
