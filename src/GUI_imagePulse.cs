@@ -34,7 +34,7 @@ public class GUI_imagePulse : MonoBehaviour
         showIndicatorWithSize(image, new Rect(pos.x, pos.y, size.x, size.y));
     }
 
-    public void showIndicatorWithSize(Texture2D image, Rect size)
+    public void showIndicatorWithSize(Texture2D image, Rect target)
     {
         // Resets to the starting point each call so repeated shows animate from the same place; the
         // tweens of an earlier show are cancelled first so they cannot move or hide this one.
@@ -48,12 +48,12 @@ public class GUI_imagePulse : MonoBehaviour
         tweenRect.x = mainGUI.TouchClickLocation.x + mainGUI.TouchClickLocation.width * 0.5f;
         tweenRect.y = Screen.height * 0.5f;
         textureToShow = image;
-        Vector2 to = new Vector2(size.x, size.y);
-        Vector2 size2 = new Vector2(size.width, size.height);
+        Vector2 to = new Vector2(target.x, target.y);
+        Vector2 size = new Vector2(target.width, target.height);
         tweenIds = new int[] {
             LeanTween.alpha(tweenRect, 1, 0.6f).setEase(LeanTweenType.easeOutCirc).uniqueId,
             LeanTween.move(tweenRect, to, 1f).setEase(LeanTweenType.easeOutBounce).uniqueId,
-            LeanTween.scale(tweenRect, size2, 1f).setEase(LeanTweenType.easeOutBounce).uniqueId,
+            LeanTween.scale(tweenRect, size, 1f).setEase(LeanTweenType.easeOutBounce).uniqueId,
             // Fade-out waits 2 seconds so it begins after the move and scale finish.
             LeanTween.alpha(tweenRect, 0, 0.8f).setEase(LeanTweenType.easeOutCirc).setDelay(2f).uniqueId
         };
