@@ -48,7 +48,7 @@ public class GUITest : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        var strng = JsonConvert.SerializeObject(new EncryptPrefs());
+        JsonConvert.SerializeObject(new EncryptPrefs());
 
         ActiveUIMenu = DebugMenu;
         bugTexture = (Texture2D)Resources.Load("Textures/GUI/bug");
