@@ -673,7 +673,7 @@ public class GUITest : MonoBehaviour {
         GameData.RateStatus = RatePopUp.Pending;
         GameData.ratePopUpDayOfYear = 0;
         GameData.rateDisabled = false;
-        GameData.biomesUnlocked[1] = true;
+        GameData.biomesUnlocked[(int)Biomes.Desert] = true;
     }
 
     void AllPopups()
