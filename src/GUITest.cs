@@ -1002,9 +1002,9 @@ public class GUITest : MonoBehaviour {
 
     void FBResultTestFunc()
     {
-        var caughtURL = "{\"data\":[{\"permission\":\"publish_actions\",\"status\":\"granted\"},{\"permission\":\"public_profile\",\"status\":\"granted\"},{\"permission\":\"installed\",\"status\":\"granted\"}]}";
+        var permissionsJson = "{\"data\":[{\"permission\":\"publish_actions\",\"status\":\"granted\"},{\"permission\":\"public_profile\",\"status\":\"granted\"},{\"permission\":\"installed\",\"status\":\"granted\"}]}";
 
-        var message = MiniJSON.Json.Deserialize(caughtURL) as Dictionary<string, object>;
+        var message = MiniJSON.Json.Deserialize(permissionsJson) as Dictionary<string, object>;
 
         object dataArray;
         if (message.TryGetValue("data", out dataArray))
