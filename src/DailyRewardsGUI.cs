@@ -77,8 +77,8 @@ public class DailyRewardsGUI : MonoBehaviour {
         {
             DateTime pfDt = pfUnixTime.FromUnixTime();
             pfUnix = pfUnixTime;
-			long unixDeltaTemp = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
-			initalLocalUnixDelta = Math.Abs (unixDeltaTemp - pfUnix.Value);
+			long localUnixTime = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
+			initalLocalUnixDelta = Math.Abs (localUnixTime - pfUnix.Value);
 
             // Fail-safe to not show window if time manipulation occurred to skip it
             if (pfDt.DayOfYear == GameData.lastDailyDayRewarded)
@@ -118,8 +118,8 @@ public class DailyRewardsGUI : MonoBehaviour {
 
             if (fromUI) {
 				// Need to get a good delta from the last time PlayFab was checked to last time ShowDailyReward was checked.
-				long unixDeltaTemp = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
-				long unixDelta = Math.Abs( unixDeltaTemp - pfUnix.Value );
+				long localUnixTime = Fentetix.Common.ToUnixTime(System.DateTime.UtcNow);
+				long unixDelta = Math.Abs( localUnixTime - pfUnix.Value );
 
 				// Drift is the change in the local-minus-server gap since the first call, so time
 				// that passed locally is added to the server stamp; the absolute value makes the
@@ -293,7 +293,7 @@ public class DailyRewardsGUI : MonoBehaviour {
         if (hoursRemaining == 0)
             showReset = false;
         
-        rTimerImgL = new LTRect(rBtn.x + rBtn.width * 0.1f, rBtn.rect.yMax + rBtn.height * gemUpdateInterval, rBtn.height * 0.5f, rBtn.height * 0.5f, 0);
+        rTimerImgL = new LTRect(rBtn.x + rBtn.width * 0.1f, rBtn.rect.yMax + rBtn.height * 0.25f, rBtn.height * 0.5f, rBtn.height * 0.5f, 0);
         rTimer = new LTRect(rTimerImgL.rect.xMax + rTimerImgL.width * 0.5f, rBtn.rect.yMax, rBtn.width * 0.9f - rTimerImgL.height - rTimerImgL.width * 0.5f, rBtn.height, 0);
 
         // Update background rect
@@ -522,11 +522,11 @@ public class DailyRewardsGUI : MonoBehaviour {
         // Days
         float delayToUse = 0.1f;
         for (int i = 0; i < dayBoxes.Length; i++) {
-            LeanTween.alpha(dayBoxes[i].fullBox, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].dayTextRect, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].rewardImgRect, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].rewardCountRect, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
-            LeanTween.alpha(dayBoxes[i].rewardCountRect_b, 1.0f, gemUpdateInterval).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].fullBox, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].dayTextRect, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].rewardImgRect, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].rewardCountRect, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
+            LeanTween.alpha(dayBoxes[i].rewardCountRect_b, 1.0f, 0.25f).setEase(LeanTweenType.easeOutSine).setDelay(delayToUse * (i + 1));
         }
         if (rewardIndex != null)
         {

@@ -48,7 +48,7 @@ public class GUITest : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        var strng = JsonConvert.SerializeObject(new EncryptPrefs());
+        JsonConvert.SerializeObject(new EncryptPrefs());
 
         ActiveUIMenu = DebugMenu;
         bugTexture = (Texture2D)Resources.Load("Textures/GUI/bug");
@@ -673,7 +673,7 @@ public class GUITest : MonoBehaviour {
         GameData.RateStatus = RatePopUp.Pending;
         GameData.ratePopUpDayOfYear = 0;
         GameData.rateDisabled = false;
-        GameData.biomesUnlocked[1] = true;
+        GameData.biomesUnlocked[(int)Biomes.Desert] = true;
     }
 
     void AllPopups()
@@ -1002,9 +1002,9 @@ public class GUITest : MonoBehaviour {
 
     void FBResultTestFunc()
     {
-        var caughtURL = "{\"data\":[{\"permission\":\"publish_actions\",\"status\":\"granted\"},{\"permission\":\"public_profile\",\"status\":\"granted\"},{\"permission\":\"installed\",\"status\":\"granted\"}]}";
+        var permissionsJson = "{\"data\":[{\"permission\":\"publish_actions\",\"status\":\"granted\"},{\"permission\":\"public_profile\",\"status\":\"granted\"},{\"permission\":\"installed\",\"status\":\"granted\"}]}";
 
-        var message = MiniJSON.Json.Deserialize(caughtURL) as Dictionary<string, object>;
+        var message = MiniJSON.Json.Deserialize(permissionsJson) as Dictionary<string, object>;
 
         object dataArray;
         if (message.TryGetValue("data", out dataArray))
