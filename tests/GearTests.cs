@@ -334,9 +334,10 @@ public class GearTests
 		Assert.InRange(PickaxePowerController.CurrentCooldown, 445, 450);
 
 		// the store's cooldown refresh: 50 runic, refused (and free) without a cooldown
+		int found = RunicDust.GetRunic(); // runic blocks may have broken during the power
 		RunicDust.AwardRunic(60);
 		Assert.True(GameData.attemptStorePowerupPurchase(Struts.StorePowerups.CooldownRefresh, new Inventory.ItemCost(BlockIndex.Runic, 50)));
-		Assert.Equal(10, RunicDust.GetRunic());
+		Assert.Equal(found + 10, RunicDust.GetRunic());
 		Game.Run(2);
 		Assert.Equal(PickaxePowerController.PowerState.Ready, PickaxePowerController.CurrentPowerState);
 		int runic = RunicDust.GetRunic(); // a runic block may have broken meanwhile
