@@ -154,7 +154,7 @@ public class BlockLevelManager : MonoBehaviour {
                         if (PickaxePowerController.CurrentPowerState != PickaxePowerController.PowerState.Cooldown)
                         {
                             randomResult = ResourceManager.rand.NextDouble();
-                            if (randomResult <= (double)TORCH_CHANCE_FIRE)
+                            if (randomResult <= TORCH_CHANCE_FIRE)
                             {
                                 PickaxePowerController.SetState(PickaxePowerController.PowerState.Active);
                             }
@@ -186,7 +186,7 @@ public class BlockLevelManager : MonoBehaviour {
                         break;
                     case Pickaxe.Chest:
                         randomResult = ResourceManager.rand.NextDouble();
-                        if (randomResult <= (double)CHEST_CHANCE_DOUBLEBLOCK)
+                        if (randomResult <= CHEST_CHANCE_DOUBLEBLOCK)
                         {
                             // A Chest roll adds one extra block, giving 2 before any later
                             // multipliers.
