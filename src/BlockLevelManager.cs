@@ -64,9 +64,8 @@ public class BlockLevelManager : MonoBehaviour {
 
     private IEnumerator changeLevel(Biome b, BlockIndex blockIndex, bool explode, bool isEnchanted = false, int iteration = 1, bool playerHasInteractedWithBlock = false)
     {
-        // Waits for the BW_CHANCE_INSTANTBREAK value in seconds (0.05 s) before the block swaps;
-        // the chance constant is reused here as a time.
-        yield return new WaitForSeconds(BW_CHANCE_INSTANTBREAK);
+        // Waits 0.05 s before the block swaps.
+        yield return new WaitForSeconds(0.05f);
         // Plays one break effect for each block awarded, so doubled or enchanted breaks show
         // several effects.
         for (int a = 0; a < iteration; a++)
