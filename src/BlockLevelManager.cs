@@ -117,10 +117,10 @@ public class BlockLevelManager : MonoBehaviour {
             if (go != null)
             {
                 go.SetActive(true);
-                BlockBreakEffect bs = go.GetComponent<BlockBreakEffect>();
-                bs.isEnchanted = isEnchanted;
-                bs.changeMat(blockIndex);
-                bs.startAnimation();
+                BlockBreakEffect breakEffect = go.GetComponent<BlockBreakEffect>();
+                breakEffect.isEnchanted = isEnchanted;
+                breakEffect.changeMat(blockIndex);
+                breakEffect.startAnimation();
             }
 
         }
