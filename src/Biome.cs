@@ -314,7 +314,7 @@ public class Biome
     {
         double rangeWeight = 0.0f;
         double currentHighestBlockValue = 0.0f;
-        BlockIndex MostRareCommonBlock = BlockIndex.Runic;
+        BlockIndex mostCommonBlock = BlockIndex.Runic;
         double runicRangeWeight = 0.0d;
 
         // BlockChance is reset from BlockBaseChance on every call, so repeated calls never
@@ -340,13 +340,13 @@ public class Biome
                 //set our biggest range weight.
                 else if (blocks.Value.BlockBaseChance > currentHighestBlockValue)
                 {
-                    MostRareCommonBlock = blocks.Value.BlockType;
+                    mostCommonBlock = blocks.Value.BlockType;
                     currentHighestBlockValue = blocks.Value.BlockBaseChance;
                 }
 
                 GameBalance.gameBalance.BiomeDef[biomeKey][blocks.Key].BlockChance = GameBalance.gameBalance.BiomeDef[biomeKey][blocks.Key].BlockBaseChance;
             }
-            GameBalance.gameBalance.BiomeDef[biomeKey][MostRareCommonBlock].BlockChance -= runicRangeWeight;
+            GameBalance.gameBalance.BiomeDef[biomeKey][mostCommonBlock].BlockChance -= runicRangeWeight;
         }
 
         foreach (KeyValuePair<BlockIndex, Block> blocks in GameBalance.gameBalance.BiomeDef[biomeKey])
