@@ -228,12 +228,12 @@ public class Biome
             currentBlock.hasPlayerInteracted = false;
         }
         //get a new random block
-        double test = (backgroundRand ?? ResourceManager.rand).NextDouble();
+        double draw = (backgroundRand ?? ResourceManager.rand).NextDouble();
         for (int i = 0; i < currentBlocks.Count; i++)
         {
             // Ranges are cumulative fractions of 0..1. Both bounds are inclusive, so a value on a
             // boundary goes to the earlier block.
-            if (test >= currentBlocks[i].BlockRange[0] & test <= currentBlocks[i].BlockRange[1])
+            if (draw >= currentBlocks[i].BlockRange[0] & draw <= currentBlocks[i].BlockRange[1])
             {
                 if (backgroundRand == null)
                     currentBlock = currentBlocks[i];
