@@ -196,7 +196,7 @@ public class MainLaserPickaxeScript : MonoBehaviour {
     /// <param name="laserTexture"></param>
     private void SetLaserTexture(Texture laserTexture) {
         for (int i = 0; i < laserScript.Length; i++) {
-            laserScript[i].SetLaserType(laserTexture);
+            laserScript[i].SetLaserTexture(laserTexture);
         }
     }
 

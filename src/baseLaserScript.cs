@@ -66,7 +66,7 @@ public class baseLaserScript : MonoBehaviour
             laserAudio.Stop();
     }
 
-    public void SetLaserType(Texture laserTexture)
+    public void SetLaserTexture(Texture laserTexture)
     {
         findParts();
         laserRenderer.material.mainTexture = laserTexture;
