@@ -15,12 +15,12 @@ public class Bitcrusher : MonoBehaviour
         enabled = RetroActive;
     }
 
-    public static void RetroEffect(bool flag)
+    public static void RetroEffect(bool active)
     {
-        RetroActive = flag;
+        RetroActive = active;
         if (instance != null)
         {
-            instance.enabled = flag;
+            instance.enabled = active;
         }
     }
 }

@@ -14,13 +14,13 @@ public class RetroPickaxeScript : MonoBehaviour
 	{
 		PickaxePowerController.PickaxePowerEvent += CheckPowerEvent;
 		// The bitcrusher stays on for as long as this component exists; OnDestroy switches it off.
-		Bitcrusher.RetroEffect(flag: true);
+		Bitcrusher.RetroEffect(active: true);
 	}
 
 	private void OnDestroy()
 	{
 		PickaxePowerController.PickaxePowerEvent -= CheckPowerEvent;
-		Bitcrusher.RetroEffect(flag: false);
+		Bitcrusher.RetroEffect(active: false);
 	}
 
 	private void CheckPowerEvent(PickaxePowerController.PowerState pState)
