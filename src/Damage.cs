@@ -102,8 +102,7 @@ public static class Damage
         currentCritChance = PickaxeController.GetCritChance(PickaxeController.ActivePickaxe);
         if (PlayerController.Potion.CurrentAbilityState == Ability.AbilityState.InUse)
         {
-            float ch = (PlayerController.Potion as PotionCritAbility).CritChance;
-            currentCritChance += ch;
+            currentCritChance += (PlayerController.Potion as PotionCritAbility).CritChance;
         }
         if (GameData.isOcelotActive)
         {
