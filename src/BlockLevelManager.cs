@@ -64,9 +64,8 @@ public class BlockLevelManager : MonoBehaviour {
 
     private IEnumerator changeLevel(Biome b, BlockIndex blockIndex, bool explode, bool isEnchanted = false, int iteration = 1, bool playerHasInteractedWithBlock = false)
     {
-        // Waits for the BW_CHANCE_INSTANTBREAK value in seconds (0.05 s) before the block swaps;
-        // the chance constant is reused here as a time.
-        yield return new WaitForSeconds(BW_CHANCE_INSTANTBREAK);
+        // Waits 0.05 s before the block swaps.
+        yield return new WaitForSeconds(0.05f);
         // Plays one break effect for each block awarded, so doubled or enchanted breaks show
         // several effects.
         for (int a = 0; a < iteration; a++)
@@ -118,10 +117,10 @@ public class BlockLevelManager : MonoBehaviour {
             if (go != null)
             {
                 go.SetActive(true);
-                BlockBreakEffect bs = go.GetComponent<BlockBreakEffect>();
-                bs.isEnchanted = isEnchanted;
-                bs.changeMat(blockIndex);
-                bs.startAnimation();
+                BlockBreakEffect breakEffect = go.GetComponent<BlockBreakEffect>();
+                breakEffect.isEnchanted = isEnchanted;
+                breakEffect.changeMat(blockIndex);
+                breakEffect.startAnimation();
             }
 
         }
@@ -154,7 +153,7 @@ public class BlockLevelManager : MonoBehaviour {
                         if (PickaxePowerController.CurrentPowerState != PickaxePowerController.PowerState.Cooldown)
                         {
                             randomResult = ResourceManager.rand.NextDouble();
-                            if (randomResult <= (double)TORCH_CHANCE_FIRE)
+                            if (randomResult <= TORCH_CHANCE_FIRE)
                             {
                                 PickaxePowerController.SetState(PickaxePowerController.PowerState.Active);
                             }
@@ -186,7 +185,7 @@ public class BlockLevelManager : MonoBehaviour {
                         break;
                     case Pickaxe.Chest:
                         randomResult = ResourceManager.rand.NextDouble();
-                        if (randomResult <= (double)CHEST_CHANCE_DOUBLEBLOCK)
+                        if (randomResult <= CHEST_CHANCE_DOUBLEBLOCK)
                         {
                             // A Chest roll adds one extra block, giving 2 before any later
                             // multipliers.
