@@ -17,7 +17,6 @@ public class GameLogic : MonoBehaviour {
     private DateTime lastResumeTime;
     private bool hasAppStarted = false;
     private Stopwatch PPS_stopwatch = new Stopwatch();
-    static System.Action aig = null;
     private double CreepChance = CREEPER_BASE_CHANCE;
     // Use this for initialization
 
