@@ -76,7 +76,7 @@ public class GameLogic : MonoBehaviour {
                 return;
             }
             // Example: a 16 ms frame at 50 picksPS earns 0.016 x 50 = 0.8 picks.
-            double PPSgain = (((double)PPS_stopwatch.ElapsedMilliseconds/(double)1000) * GameData.picksPS);
+            double PPSgain = (((double)PPS_stopwatch.ElapsedMilliseconds/1000) * GameData.picksPS);
             if(PickaxePowerController.IsActive && PickaxePowerController.InstantBlockBreakEnabled)
             {
                 // With instant block break active the gain is multiplied by 5, so the 0.8 above
