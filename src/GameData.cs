@@ -855,9 +855,9 @@ public static class GameData {
 		particleSystem.StartRunicFlow(iap);
 		UnityEngine.Object.Destroy(prefab, 10f);
 
-		ResourceManager.gameLogic.StartCoroutineWithDelay((Action)(() => {			
+		ResourceManager.gameLogic.StartCoroutineWithDelay(() => {			
 			ResourceManager.inventoryPop.AddPop(Resources.Load<Texture2D>("Textures/GUI/RunicPile"), 1, true);
-		}), 7.5f);
+		}, 7.5f);
 	}
 
 	/// <summary>
@@ -1176,7 +1176,7 @@ public static class GameData {
 				//do we have enough runic for another chance at purchasing a large chest
 				if (GameData.currentChestSize == Struts.ChestSize.big) {
 					if (RunicDust.RunicDustUIinteger >= ((runicSaleEnabled) ? CHEST_COST_SALE : CHEST_COST)) {
-						ResourceManager.PopupViewController.ShowPopup(new SpendRunicPopup("Large Chest", (runicSaleEnabled) ? CHEST_COST_SALE : CHEST_COST, (Action)(() => { if (!LargeChestPurchase()) { ResourceManager.PopupViewController.ShowPopup(new FlybyPopup("Oh noes!", "Need more Runic!",1f), false); ResourceManager.mainGUI.switchToRunicMenu(); }}), true),false);
+						ResourceManager.PopupViewController.ShowPopup(new SpendRunicPopup("Large Chest", (runicSaleEnabled) ? CHEST_COST_SALE : CHEST_COST, () => { if (!LargeChestPurchase()) { ResourceManager.PopupViewController.ShowPopup(new FlybyPopup("Oh noes!", "Need more Runic!",1f), false); ResourceManager.mainGUI.switchToRunicMenu(); }}, true),false);
 					}
 				}
 				GameData.currentChestSize = Struts.ChestSize.none;
