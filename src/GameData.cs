@@ -1677,13 +1677,12 @@ public static class GameData {
 			setActiveBiome(encprefs.activeBiome, true);
 			updatePPS();
 
-			long lUnixTimeStamp;
+			long fileTime;
 			// A recovery load skips idle earnings and cooldown catch-up, because the cloud
 			// timestamp does not describe this device's downtime.
-			if (!fromRecovery && long.TryParse(encprefs.lastSaveTime, out lUnixTimeStamp)) {
-				// The timestamp is stored as a Windows file time, not Unix seconds, despite
-				// the variable name.
-				lastSaveTime = DateTime.FromFileTimeUtc(lUnixTimeStamp);
+			if (!fromRecovery && long.TryParse(encprefs.lastSaveTime, out fileTime)) {
+				// The timestamp is stored as a Windows file time, not Unix seconds.
+				lastSaveTime = DateTime.FromFileTimeUtc(fileTime);
 				// When a welcome popup shows, no idle reward is granted. Cooldowns are still
 				// advanced from the save's time.
 				if (!ShowingNewVersionWelcomePopup(encprefs)) {
@@ -1696,8 +1695,8 @@ public static class GameData {
 			mainGUI.ClearGUIState();
 			ResourceManager.AbilityGUIController.UpdateUnlocks();
 
-			if (long.TryParse(encprefs.firstLaunch, out lUnixTimeStamp)) {
-				firstLaunchDate = DateTime.FromFileTimeUtc(lUnixTimeStamp);
+			if (long.TryParse(encprefs.firstLaunch, out fileTime)) {
+				firstLaunchDate = DateTime.FromFileTimeUtc(fileTime);
 			}
 
 			// A new app version re-enables the rate prompt unless the player chose Never.
