@@ -546,10 +546,10 @@ public static class GameData {
 		}
 		double totalPpsFromTreasure = 0d;
 
-		double ppsDrillStrength = 0d;
+		double totalPpsFromSeasonalItems = 0d;
 		for (int i=0;i<seasonalItemLevels.Length;i++) {
 			if (seasonalItemLevels[i] > 0) {
-				ppsDrillStrength += Struts.getSeasonalItemStrength((Struts.SeasonalItem)i) * seasonalItemLevels[i];
+				totalPpsFromSeasonalItems += Struts.getSeasonalItemStrength((Struts.SeasonalItem)i) * seasonalItemLevels[i];
 			} 
 		}
 
@@ -560,7 +560,7 @@ public static class GameData {
 			if (seasonalTreasures[i]) totalPpsFromTreasure += Struts.getSeasonalTreasureStrength((Struts.SeasonalTreasure)i);
 		}
 		
-		double baseGearPPS = totalPpsFromEquipment + totalPpsFromBiome + totalPpsFromCompanion + ppsDrillStrength; //PPS that is boosted by powerups and treasure
+		double baseGearPPS = totalPpsFromEquipment + totalPpsFromBiome + totalPpsFromCompanion + totalPpsFromSeasonalItems; //PPS that is boosted by powerups and treasure
 		double finalPpsStrength = baseGearPPS + (baseGearPPS*totalPpsFromTreasure);
 
         if (picksPS != finalPpsStrength) {
@@ -914,9 +914,9 @@ public static class GameData {
 		if (allUpToTopBiome.Contains(bIndex))	{ required = UnityEngine.Random.Range(4,8) * 100; } 					
 		else if (raresUpToTopBiome.Contains(bIndex)) 	{ required = UnityEngine.Random.Range(2,9) * 10; }
 
-		List<int> enumschedule = Struts.GetEnumValues(typeof(Struts.PPSCompanion));
+		List<int> companionValues = Struts.GetEnumValues(typeof(Struts.PPSCompanion));
 
-		randPPSitem = enumschedule[UnityEngine.Random.Range(0, enumschedule.Count)];
+		randPPSitem = companionValues[UnityEngine.Random.Range(0, companionValues.Count)];
 		randBlockPPSitemIndex = (int)bIndex;
 		randPPSitemCost = required;
 	}
