@@ -211,12 +211,12 @@ public static class PFCloudSave
         string jSonString = JsonConvert.SerializeObject(encPrefs);
 
         byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(jSonString);
-        string jSonStringUTF8 = System.Convert.ToBase64String(byteArray);
+        string jSonStringBase64 = System.Convert.ToBase64String(byteArray);
 
         var data = new Dictionary<string, string>()
                 {
                     {
-                        SAVEKEY, jSonStringUTF8
+                        SAVEKEY, jSonStringBase64
                     }
                 };
 
