@@ -413,24 +413,24 @@ public class EncryptPrefs{
 		
 		
 		XmlSerializer serializer = new XmlSerializer (typeof(EncryptPrefs));
-		EncryptPrefs obj = null; 
+		EncryptPrefs encPrefs = null; 
 		
 		try{
 			if(File.Exists(filePath)){
 				using (FileStream fs = new FileStream (filePath, FileMode.Open)) {
-					obj = (serializer.Deserialize (fs) as EncryptPrefs);
+					encPrefs = (serializer.Deserialize (fs) as EncryptPrefs);
 				}
 				
 				// A file that deserializes but fails the hash is logged and treated like a missing
 				// file, so callers get null either way.
-				if(!checkHash(obj)){
-					obj = null;
+				if(!checkHash(encPrefs)){
+					encPrefs = null;
 					//error log it
 					AppEventsLogger.LogHashFailure("EncryptPrefs");
 					return null;
 				}
 				else{
-					return obj;
+					return encPrefs;
 				}	
 			}
 			else{
@@ -657,14 +657,14 @@ public class EncryptPrefs{
 	{
 		try
 		{
-			EncryptPrefs obj = Newtonsoft.Json.JsonConvert.DeserializeObject<EncryptPrefs>(jsonSave);
+			EncryptPrefs encPrefs = Newtonsoft.Json.JsonConvert.DeserializeObject<EncryptPrefs>(jsonSave);
 			// DeserializeObject can return null for input such as the literal null, so that case
 			// is checked before the hash.
-			if(obj == null || !checkHash(obj)){
+			if(encPrefs == null || !checkHash(encPrefs)){
 				AppEventsLogger.LogHashFailure("EncryptPrefs");
 				return null;
 			}
-			return obj;
+			return encPrefs;
 		}
 		catch(Exception e)
 		{
@@ -701,12 +701,12 @@ public class EncryptPrefs{
 			XmlSerializer serializer = new XmlSerializer (typeof(EncryptPrefs));
 			using (MemoryStream memStream = new MemoryStream(bytes))
 			{
-				EncryptPrefs obj = (serializer.Deserialize(memStream) as EncryptPrefs);
-				if(obj == null || !checkHash(obj)){
+				EncryptPrefs encPrefs = (serializer.Deserialize(memStream) as EncryptPrefs);
+				if(encPrefs == null || !checkHash(encPrefs)){
 					AppEventsLogger.LogHashFailure("EncryptPrefs");
 					return null;
 				}
-				return obj;
+				return encPrefs;
 			}
 		}
 		catch(Exception)
