@@ -546,10 +546,10 @@ public static class GameData {
 		}
 		double totalPpsFromTreasure = 0d;
 
-		double ppsDrillStrength = 0d;
+		double totalPpsFromSeasonalItems = 0d;
 		for (int i=0;i<seasonalItemLevels.Length;i++) {
 			if (seasonalItemLevels[i] > 0) {
-				ppsDrillStrength += Struts.getSeasonalItemStrength((Struts.SeasonalItem)i) * seasonalItemLevels[i];
+				totalPpsFromSeasonalItems += Struts.getSeasonalItemStrength((Struts.SeasonalItem)i) * seasonalItemLevels[i];
 			} 
 		}
 
@@ -560,7 +560,7 @@ public static class GameData {
 			if (seasonalTreasures[i]) totalPpsFromTreasure += Struts.getSeasonalTreasureStrength((Struts.SeasonalTreasure)i);
 		}
 		
-		double baseGearPPS = totalPpsFromEquipment + totalPpsFromBiome + totalPpsFromCompanion + ppsDrillStrength; //PPS that is boosted by powerups and treasure
+		double baseGearPPS = totalPpsFromEquipment + totalPpsFromBiome + totalPpsFromCompanion + totalPpsFromSeasonalItems; //PPS that is boosted by powerups and treasure
 		double finalPpsStrength = baseGearPPS + (baseGearPPS*totalPpsFromTreasure);
 
         if (picksPS != finalPpsStrength) {
@@ -855,9 +855,9 @@ public static class GameData {
 		particleSystem.StartRunicFlow(iap);
 		UnityEngine.Object.Destroy(prefab, 10f);
 
-		ResourceManager.gameLogic.StartCoroutineWithDelay((Action)(() => {			
+		ResourceManager.gameLogic.StartCoroutineWithDelay(() => {			
 			ResourceManager.inventoryPop.AddPop(Resources.Load<Texture2D>("Textures/GUI/RunicPile"), 1, true);
-		}), 7.5f);
+		}, 7.5f);
 	}
 
 	/// <summary>
@@ -914,9 +914,9 @@ public static class GameData {
 		if (allUpToTopBiome.Contains(bIndex))	{ required = UnityEngine.Random.Range(4,8) * 100; } 					
 		else if (raresUpToTopBiome.Contains(bIndex)) 	{ required = UnityEngine.Random.Range(2,9) * 10; }
 
-		List<int> enumschedule = Struts.GetEnumValues(typeof(Struts.PPSCompanion));
+		List<int> companionValues = Struts.GetEnumValues(typeof(Struts.PPSCompanion));
 
-		randPPSitem = enumschedule[UnityEngine.Random.Range(0, enumschedule.Count)];
+		randPPSitem = companionValues[UnityEngine.Random.Range(0, companionValues.Count)];
 		randBlockPPSitemIndex = (int)bIndex;
 		randPPSitemCost = required;
 	}
@@ -1176,7 +1176,7 @@ public static class GameData {
 				//do we have enough runic for another chance at purchasing a large chest
 				if (GameData.currentChestSize == Struts.ChestSize.big) {
 					if (RunicDust.RunicDustUIinteger >= ((runicSaleEnabled) ? CHEST_COST_SALE : CHEST_COST)) {
-						ResourceManager.PopupViewController.ShowPopup(new SpendRunicPopup("Large Chest", (runicSaleEnabled) ? CHEST_COST_SALE : CHEST_COST, (Action)(() => { if (!LargeChestPurchase()) { ResourceManager.PopupViewController.ShowPopup(new FlybyPopup("Oh noes!", "Need more Runic!",1f), false); ResourceManager.mainGUI.switchToRunicMenu(); }}), true),false);
+						ResourceManager.PopupViewController.ShowPopup(new SpendRunicPopup("Large Chest", (runicSaleEnabled) ? CHEST_COST_SALE : CHEST_COST, () => { if (!LargeChestPurchase()) { ResourceManager.PopupViewController.ShowPopup(new FlybyPopup("Oh noes!", "Need more Runic!",1f), false); ResourceManager.mainGUI.switchToRunicMenu(); }}, true),false);
 					}
 				}
 				GameData.currentChestSize = Struts.ChestSize.none;
@@ -1677,13 +1677,12 @@ public static class GameData {
 			setActiveBiome(encprefs.activeBiome, true);
 			updatePPS();
 
-			long lUnixTimeStamp;
+			long fileTime;
 			// A recovery load skips idle earnings and cooldown catch-up, because the cloud
 			// timestamp does not describe this device's downtime.
-			if (!fromRecovery && long.TryParse(encprefs.lastSaveTime, out lUnixTimeStamp)) {
-				// The timestamp is stored as a Windows file time, not Unix seconds, despite
-				// the variable name.
-				lastSaveTime = DateTime.FromFileTimeUtc(lUnixTimeStamp);
+			if (!fromRecovery && long.TryParse(encprefs.lastSaveTime, out fileTime)) {
+				// The timestamp is stored as a Windows file time, not Unix seconds.
+				lastSaveTime = DateTime.FromFileTimeUtc(fileTime);
 				// When a welcome popup shows, no idle reward is granted. Cooldowns are still
 				// advanced from the save's time.
 				if (!ShowingNewVersionWelcomePopup(encprefs)) {
@@ -1696,8 +1695,8 @@ public static class GameData {
 			mainGUI.ClearGUIState();
 			ResourceManager.AbilityGUIController.UpdateUnlocks();
 
-			if (long.TryParse(encprefs.firstLaunch, out lUnixTimeStamp)) {
-				firstLaunchDate = DateTime.FromFileTimeUtc(lUnixTimeStamp);
+			if (long.TryParse(encprefs.firstLaunch, out fileTime)) {
+				firstLaunchDate = DateTime.FromFileTimeUtc(fileTime);
 			}
 
 			// A new app version re-enables the rate prompt unless the player chose Never.
