@@ -325,10 +325,10 @@ public class ChestStoreView
     GUI.DrawTexture(bigChestRunicRect, RunicImg);
 
     GUI.DrawTexture(InfoImgRect, infoImg);
-    GUI.Label(smallChestTitleRect_shadow.rect,sChestTitle as string,titleTextBlack);
-    GUI.Label(smallChestTitleRect.rect, sChestTitle as string, titleText);
-    GUI.Label(smallChestCostRect_shadow.rect, sChestCost as string, smChestTextShadow);
-    GUI.Label(smallChestCostRect.rect, sChestCost as string, smChestText);
+    GUI.Label(smallChestTitleRect_shadow.rect,sChestTitle,titleTextBlack);
+    GUI.Label(smallChestTitleRect.rect, sChestTitle, titleText);
+    GUI.Label(smallChestCostRect_shadow.rect, sChestCost, smChestTextShadow);
+    GUI.Label(smallChestCostRect.rect, sChestCost, smChestText);
 
     GUI.Label(bigChestTitleRect_shadow, bChestTitle, titleTextBlack);
     GUI.Label(bigChestTitleRect, bChestTitle, titleText);
