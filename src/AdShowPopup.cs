@@ -144,7 +144,7 @@ public class AdShowPopup : PopupView
 	public override void DrawView ()
 	{
 		GUI.DrawTexture(backgroundRect.rect,ResourceManager.black95Pixel);
-		GUI.Box (backgroundRect.rect, GUIContent.none, (GUIStyle)ResourceManager.whiteBorder80);
+		GUI.Box (backgroundRect.rect, GUIContent.none, ResourceManager.whiteBorder80);
 		GUI.Label (titleRect.rect, titleText, titleStyle);
 		switch (currentWindowState)
 		{
