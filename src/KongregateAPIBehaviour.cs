@@ -198,7 +198,7 @@ public class KongregateAPIBehaviour : MonoBehaviour {
     /// </summary>
     public static void SendInitializedStat()
     {
-        SubmitStat("initialized", (long)1);
+        SubmitStat("initialized", 1);
     }
 
     /// <summary>
