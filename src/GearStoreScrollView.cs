@@ -76,7 +76,7 @@ public class GearStoreScrollView : GUITouchScrollView {
 					// at this stage, the player has booted the boots, it must be there, without boots
 					// opening the market will reveal its presence. With boots, the breadcrumb will be gone,
 					// and the crumb system will have moved on anyway.
-					if( itemIndex == 3 && ResourceManager.breadcrumbGUI.IsSpecialCrumbEnabled( BreadcrumbGUI.SpecialCrumbs.Boots ) &&
+					if( itemIndex == (int)Struts.PPSEquipment.Boots && ResourceManager.breadcrumbGUI.IsSpecialCrumbEnabled( BreadcrumbGUI.SpecialCrumbs.Boots ) &&
 					   GameData.activeBlockInventory[ (int)iCost.currencyBlock ] < iCost.cost ) {
 						ResourceManager.breadcrumbGUI.ClearSpecialCrumb( BreadcrumbGUI.SpecialCrumbs.Boots );
 						ResourceManager.TutorialController.SetCrumb( Struts.TutorialType.PPS, false, false );
@@ -462,7 +462,7 @@ public class GearStoreScrollView : GUITouchScrollView {
 				GUI.DrawTexture(drawCostCurrRect, gItem.blockImg);
 
 				if( ResourceManager.breadcrumbGUI.IsSpecialCrumbEnabled( BreadcrumbGUI.SpecialCrumbs.Boots ) &&
-				    gItem.iType == Struts.ItemType.Equipment && gItem.itemIndex == 3 ) {
+				    gItem.iType == Struts.ItemType.Equipment && gItem.itemIndex == (int)Struts.PPSEquipment.Boots ) {
 					if( rBreadcrumbContainerBoots == null ) {
 						rBreadcrumbContainerBoots = new LTRect( BreadcrumbGUI.IndicatorRectFromBounds( drawCostRect ) );
 						BreadcrumbGUI.StartTween( rBreadcrumbContainerBoots, 0f );
