@@ -130,7 +130,7 @@ public static class SpecialItems
     public static string GetSubLabel(Struts.SpecialItem item, int level, bool infoPopup= false)
     {
         // The store shows "+1" per upgrade, while the info popup shows the total level.
-        if (item == Struts.SpecialItem.BlockDoubler && level > 0 && level <= 4)
+        if (item == Struts.SpecialItem.BlockDoubler && level > 0 && level <= MAXBLOCKDOULBER)
         {
             return "+" +  ((infoPopup) ? level.ToString() : "1") + subLabels[item];
         }
