@@ -318,16 +318,16 @@ public class BlockLevelManager : MonoBehaviour {
                 {
                     Achievements.UnlockSpecial(Achievements.SpecialEvent.CandyPickaxeonCandyBlock);
 
-                    // The Santahat roll at 25% needs treasure 3 already owned and treasure 2 not
-                    // yet owned; PPS is recalculated after the award.
-                    if (!GameData.seasonalTreasures[2] && GameData.seasonalTreasures[3])
+                    // The Santahat roll at 25% needs the gingerbread man already owned and the
+                    // Santa hat not yet owned; PPS is recalculated after the award.
+                    if (!GameData.seasonalTreasures[(int)Struts.SeasonalTreasure.SantaHat] && GameData.seasonalTreasures[(int)Struts.SeasonalTreasure.GingerBreadMan])
                     {
                         randomResult = ResourceManager.rand.NextDouble();
                         if (randomResult < 0.25)
                         {
                             ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.ChestItemPickaxe);
                             ResourceManager.imagePulse.showIndicator((Texture2D)Resources.Load("Textures/Items/Seasonal/Santahat"));
-                            GameData.seasonalTreasures[2] = true;
+                            GameData.seasonalTreasures[(int)Struts.SeasonalTreasure.SantaHat] = true;
                             GameData.updatePPS();
                         }
                     }
