@@ -1288,7 +1288,7 @@ public static class GameData {
 
 	private static bool CheckForAMPPrompt() {
 		// Shown once, never on iOS, and only after 2 chests and the second biome.
-		if ((Application.platform == RuntimePlatform.IPhonePlayer) || (GameData.chestsOpened < 2) || !GameData.biomesUnlocked[1] || ampCodesPromptShown) {
+		if ((Application.platform == RuntimePlatform.IPhonePlayer) || (GameData.chestsOpened < 2) || !GameData.biomesUnlocked[(int)Struts.Biomes.Desert] || ampCodesPromptShown) {
 			return false;
 		}
 		ampCodesPromptShown = true;
